@@ -1,0 +1,99 @@
+using System.ComponentModel;
+using ReactiveUI;
+using System.Reactive.Concurrency;
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
+using ch.cyberduck.core.formatter;
+using ch.cyberduck.core.local;
+using ch.cyberduck.core.preferences;
+using ch.iterate.mountainduck.windows.i18n;
+
+namespace ch.iterate.mountainduck.windows.ViewModels.Preferences
+{
+    public class BandwidthItemViewModel
+    {
+        public int Bandwidth { get; }
+
+        public string Display { get; }
+
+        public string Option { get; }
+
+        /// <summary>
+        /// Passing no option gives the unlimited item.
+        /// </summary>
+        public BandwidthItemViewModel() : this(default)
+        {
+        }
+
+        /// <summary>
+        /// A numeric option is a rate in bytes per second. For example, "1024" gives Bandwidth 1024
+        /// and the formatted size followed by "/s". A non-numeric option keeps Bandwidth 0 and the
+        /// error label. A null option means unlimited and is stored as "-1".
+        /// </summary>
+        public BandwidthItemViewModel(string option)
+        {
+            Bandwidth = 0;
+            Display = LocalizableStrings.Error;
+            Option = option;
+            if (int.TryParse(option, out int b))
+            {
+                Bandwidth = b;
+                Display = SizeFormatterFactory.get(true).format(b) + "/s";
+            }
+            else
+            {
+                if (option == default)
+                {
+                    Bandwidth = -1;
+                    Display = PreferencesStrings.UnlimitedBandwidth;
+                    Option = "-1";
+                }
+            }
+        }
+    }
+
+    public class BandwidthViewModel : ReactiveObject
+    {
+        private readonly ObservableAsPropertyHelper<BandwidthItemViewModel> downloadThrotteProperty;
+        private readonly ch.cyberduck.core.preferences.Preferences preferences;
+        private readonly ObservableAsPropertyHelper<BandwidthItemViewModel> uploadThrotteProperty;
+        public BindingList<BandwidthItemViewModel> BandwidthItems { get; }
+
+        public BandwidthItemViewModel DownloadThrottle
+        {
+            get { return downloadThrotteProperty.Value; }
+            // Selecting an item writes its Option string to the preference, so the unlimited item
+            // stores "-1".
+            set { DownloadThrottleValue = value.Option; }
+        }
+
+        public string DownloadThrottleValue
+        {
+            get { return preferences.getProperty("queue.download.bandwidth.bytes"); }
+            set
+            {
+                // Only DownloadThrottleValue is raised here, not DownloadThrottle.
+                preferences.setProperty("queue.download.bandwidth.bytes", value);
+
+                this.RaisePropertyChanged(nameof(DownloadThrottleValue));
+            }
+        }
+
+        public BandwidthItemViewModel UploadThrottle
+        {
+            get { return uploadThrotteProperty.Value; }
+            set { UploadThrottleValue = value.Option; }
+        }
+
+        public string UploadThrottleValue
+        {
+            get { return preferences.getProperty("queue.upload.bandwidth.bytes"); }
+            set
+            {
+                preferences.setProperty("queue.upload.bandwidth.bytes", value);
+
+                this.RaisePropertyChanged(nameof(UploadThrottleValue));
+            }
+        }
+    }
+}
