@@ -20,7 +20,6 @@ namespace ch.iterate.mountainduck.windows
     using ch.iterate.mountainduck.updater;
     using ch.iterate.mountainduck.windows.Collections;
     using ch.iterate.mountainduck.windows.Controller;
-    using ch.iterate.mountainduck.windows.Controller.Preferences;
     using ch.iterate.mountainduck.windows.Controls;
     using ch.iterate.mountainduck.windows.Extensions;
     using ch.iterate.mountainduck.windows.i18n;

@@ -17,6 +17,8 @@ using System.Windows;
 
 namespace ch.iterate.mountainduck.windows.Services;
 
+using Controller = ch.cyberduck.core.Controller;
+
 /// <summary>
 /// Receives the parent window handle from shared code and creates vault folders on the remote
 /// filesystem through a dialog shown on the UI thread.

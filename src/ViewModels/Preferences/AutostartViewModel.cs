@@ -170,7 +170,7 @@ namespace ch.iterate.mountainduck.windows.ViewModels.Preferences
 
             task.BindTo(this, v => v.AppAutoStartTask);
             // Enabled stays false until Load produces a result.
-            enabled = task.Select(v => v.Valid).ToProperty(this, nameof(Enabled), false);
+            enabled = task.Select(v => v.Valid).ToProperty(this, nameof(Enabled), initialValue: false);
 
             // Switch follows only the most recent task view model and drops the earlier one's
             // notifications.

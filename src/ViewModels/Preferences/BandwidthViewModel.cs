@@ -57,6 +57,32 @@ namespace ch.iterate.mountainduck.windows.ViewModels.Preferences
         private readonly ObservableAsPropertyHelper<BandwidthItemViewModel> downloadThrotteProperty;
         private readonly ch.cyberduck.core.preferences.Preferences preferences;
         private readonly ObservableAsPropertyHelper<BandwidthItemViewModel> uploadThrotteProperty;
+
+        /// <summary>
+        /// Lists the unlimited item and the rates of "queue.bandwidth.options" (comma separated bytes
+        /// per second). Each throttle shows the item of its stored value, added when not listed.
+        /// </summary>
+        public BandwidthViewModel(ch.cyberduck.core.preferences.Preferences preferences)
+        {
+            this.preferences = preferences;
+            BandwidthItems = new BindingList<BandwidthItemViewModel> { new BandwidthItemViewModel() };
+            foreach (string option in (preferences.getProperty("queue.bandwidth.options") ?? string.Empty).Split(',', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries))
+            {
+                BandwidthItems.Add(new BandwidthItemViewModel(option));
+            }
+            downloadThrotteProperty = this.WhenAnyValue(v => v.DownloadThrottleValue).Select(Item).ToProperty(this, nameof(DownloadThrottle));
+            uploadThrotteProperty = this.WhenAnyValue(v => v.UploadThrottleValue).Select(Item).ToProperty(this, nameof(UploadThrottle));
+        }
+
+        private BandwidthItemViewModel Item(string option)
+        {
+            BandwidthItemViewModel item = System.Linq.Enumerable.FirstOrDefault(BandwidthItems, i => i.Option == (option ?? "-1"));
+            if (item == null)
+            {
+                BandwidthItems.Add(item = new BandwidthItemViewModel(option));
+            }
+            return item;
+        }
         public BindingList<BandwidthItemViewModel> BandwidthItems { get; }
 
         public BandwidthItemViewModel DownloadThrottle

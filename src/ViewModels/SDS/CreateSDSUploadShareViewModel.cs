@@ -461,7 +461,7 @@ namespace ch.iterate.mountainduck.windows.ViewModels.SDS
                 {
                     DescriptiveUrl result = null;
                     ManualResetEventSlim reset = new ManualResetEventSlim();
-                    var controller = App.GetInstance<Controller>();
+                    var controller = App.GetInstance<ch.cyberduck.core.Controller>();
                     var alertCallback = new WindowReferenceAlertCallback(window);
                     var background = new NativeWorkerBackgroundAction<DescriptiveUrl>(controller,
                         Model.Filesystem.getPool(),

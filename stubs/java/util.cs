@@ -1,0 +1,365 @@
+// Stand-in for the java.util part of the Java runtime: the untyped collection interfaces as the
+// core libraries expose them (Iterator, Collection, List, Set, Map, Comparator), implementations
+// over .NET collections, Optional, EnumSet, Arrays and Collections.
+using System.Collections.Generic;
+
+namespace java.util
+{
+    public interface Iterator
+    {
+        bool hasNext();
+        object next();
+        void remove();
+    }
+
+    public interface Comparator
+    {
+        int compare(object a, object b);
+    }
+
+    public interface Collection : java.lang.Iterable
+    {
+        int size();
+        bool isEmpty();
+        bool contains(object o);
+        bool add(object o);
+        bool remove(object o);
+        void clear();
+        object[] toArray();
+    }
+
+    public interface List : Collection
+    {
+        object get(int index);
+        object set(int index, object element);
+        void add(int index, object element);
+        object remove(int index);
+        int indexOf(object o);
+    }
+
+    public interface Set : Collection
+    {
+    }
+
+    public interface Map
+    {
+        int size();
+        bool isEmpty();
+        object get(object key);
+        object put(object key, object value);
+        object remove(object key);
+        Set keySet();
+        Collection values();
+        Set entrySet();
+        void clear();
+
+        public interface Entry
+        {
+            object getKey();
+            object getValue();
+        }
+    }
+
+    /// <summary>Iterator over a snapshot of items; remove() takes the last item out of the owner.</summary>
+    internal sealed class SnapshotIterator : Iterator
+    {
+        private readonly object[] items;
+        private readonly System.Action<object> removeAction;
+        private int index = -1;
+
+        public SnapshotIterator(object[] items, System.Action<object> removeAction)
+        {
+            this.items = items;
+            this.removeAction = removeAction;
+        }
+
+        public bool hasNext() => index + 1 < items.Length;
+
+        public object next()
+        {
+            if (!hasNext())
+            {
+                throw new System.InvalidOperationException("No more elements");
+            }
+            return items[++index];
+        }
+
+        public void remove()
+        {
+            if (index < 0)
+            {
+                throw new System.InvalidOperationException("next() not called");
+            }
+            removeAction(items[index]);
+        }
+    }
+
+    /// <summary>Common part of the collections: everything in terms of a .NET ICollection.</summary>
+    public abstract class AbstractCollection : Collection, System.Collections.IEnumerable
+    {
+        protected abstract ICollection<object> Items { get; }
+
+        public virtual int size() => Items.Count;
+        public virtual bool isEmpty() => size() == 0;
+        public virtual bool contains(object o) => Items.Contains(o);
+        public virtual bool add(object o)
+        {
+            Items.Add(o);
+            return true;
+        }
+        public virtual bool remove(object o) => Items.Remove(o);
+        public virtual void clear() => Items.Clear();
+        public virtual object[] toArray()
+        {
+            var array = new object[Items.Count];
+            Items.CopyTo(array, 0);
+            return array;
+        }
+        public virtual Iterator iterator() => new SnapshotIterator(toArray(), o => remove(o));
+        public System.Collections.IEnumerator GetEnumerator() => toArray().GetEnumerator();
+        public override string ToString() => "[" + string.Join(", ", toArray()) + "]";
+    }
+
+    public class ArrayList : AbstractCollection, List
+    {
+        private readonly List<object> list;
+
+        public ArrayList() { list = new List<object>(); }
+        public ArrayList(IEnumerable<object> items) { list = new List<object>(items); }
+
+        protected override ICollection<object> Items => list;
+        public virtual object get(int index) => list[index];
+        public virtual object set(int index, object element)
+        {
+            var old = list[index];
+            list[index] = element;
+            return old;
+        }
+        public virtual void add(int index, object element) => list.Insert(index, element);
+        public virtual object remove(int index)
+        {
+            var old = list[index];
+            list.RemoveAt(index);
+            return old;
+        }
+        public virtual int indexOf(object o) => list.IndexOf(o);
+    }
+
+    public class HashSet : AbstractCollection, Set
+    {
+        // Insertion-ordered set: a .NET HashSet for membership plus a list for order.
+        private readonly OrderedSet set = new OrderedSet();
+
+
+        protected override ICollection<object> Items => set;
+        public override bool add(object o) => set.AddItem(o);
+        public override bool Equals(object obj) => obj is Set other && other.size() == size() && System.Array.TrueForAll(other.toArray(), contains);
+        public override int GetHashCode()
+        {
+            int hash = 0;
+            foreach (var o in set)
+            {
+                hash += o?.GetHashCode() ?? 0;
+            }
+            return hash;
+        }
+    }
+
+    /// <summary>Set keeping insertion order.</summary>
+    internal sealed class OrderedSet : ICollection<object>
+    {
+        private readonly System.Collections.Generic.HashSet<object> members = new System.Collections.Generic.HashSet<object>();
+        private readonly List<object> order = new List<object>();
+
+        public bool AddItem(object o)
+        {
+            if (!members.Add(o))
+            {
+                return false;
+            }
+            order.Add(o);
+            return true;
+        }
+        public int Count => order.Count;
+        public bool IsReadOnly => false;
+        public void Add(object item) => AddItem(item);
+        public void Clear()
+        {
+            members.Clear();
+            order.Clear();
+        }
+        public bool Contains(object item) => members.Contains(item);
+        public void CopyTo(object[] array, int arrayIndex) => order.CopyTo(array, arrayIndex);
+        public bool Remove(object item) => members.Remove(item) && order.Remove(item);
+        public IEnumerator<object> GetEnumerator() => order.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => order.GetEnumerator();
+    }
+
+    /// <summary>A set of Java-style enum constants, iterated by ordinal.</summary>
+    public sealed class EnumSet : HashSet
+    {
+        private EnumSet() { }
+
+        public static EnumSet of(params java.lang.Enum[] values)
+        {
+            var set = new EnumSet();
+            foreach (var value in values)
+            {
+                set.add(value);
+            }
+            return set;
+        }
+
+        public override Iterator iterator()
+        {
+            var items = toArray();
+            System.Array.Sort(items, (a, b) => ((java.lang.Enum)a).ordinal().CompareTo(((java.lang.Enum)b).ordinal()));
+            return new SnapshotIterator(items, o => remove(o));
+        }
+    }
+
+    /// <summary>Map keeping insertion order (null keys allowed).</summary>
+    public class HashMap : Map, System.Collections.IEnumerable
+    {
+        private static readonly object NullKey = new object();
+        private readonly Dictionary<object, object> values_ = new Dictionary<object, object>();
+        private readonly List<object> order = new List<object>();
+
+
+        private static object Key(object key) => key ?? NullKey;
+        private static object Unkey(object key) => ReferenceEquals(key, NullKey) ? null : key;
+
+        public int size() => order.Count;
+        public bool isEmpty() => order.Count == 0;
+        public object get(object key) => values_.TryGetValue(Key(key), out var v) ? v : null;
+        public object put(object key, object value)
+        {
+            var k = Key(key);
+            values_.TryGetValue(k, out var old);
+            if (!values_.ContainsKey(k))
+            {
+                order.Add(k);
+            }
+            values_[k] = value;
+            return old;
+        }
+        public object remove(object key)
+        {
+            var k = Key(key);
+            if (!values_.TryGetValue(k, out var old))
+            {
+                return null;
+            }
+            values_.Remove(k);
+            order.Remove(k);
+            return old;
+        }
+        public void clear()
+        {
+            values_.Clear();
+            order.Clear();
+        }
+        public Set keySet()
+        {
+            var set = new HashSet();
+            foreach (var k in order)
+            {
+                set.add(Unkey(k));
+            }
+            return set;
+        }
+        public Collection values()
+        {
+            var list = new ArrayList();
+            foreach (var k in order)
+            {
+                list.add(values_[k]);
+            }
+            return list;
+        }
+        public Set entrySet()
+        {
+            var set = new HashSet();
+            foreach (var k in order)
+            {
+                set.add(new SimpleEntry(Unkey(k), values_[k]));
+            }
+            return set;
+        }
+        public System.Collections.IEnumerator GetEnumerator() => entrySet().toArray().GetEnumerator();
+
+        private sealed class SimpleEntry : Map.Entry
+        {
+            private readonly object key;
+            private readonly object value;
+            public SimpleEntry(object key, object value)
+            {
+                this.key = key;
+                this.value = value;
+            }
+            public object getKey() => key;
+            public object getValue() => value;
+        }
+    }
+
+    public sealed class Optional
+    {
+        private static readonly Optional EMPTY = new Optional(null);
+        private readonly object value;
+
+        private Optional(object value) { this.value = value; }
+
+        public static Optional of(object value) => new Optional(value ?? throw new System.ArgumentNullException(nameof(value)));
+        public static Optional empty() => EMPTY;
+        public bool isPresent() => value != null;
+        public object get() => value ?? throw new System.InvalidOperationException("No value present");
+    }
+
+    public static class Arrays
+    {
+        public static List asList(params object[] items) => new ArrayList(items);
+    }
+
+    public static class Collections
+    {
+        public static Set emptySet() => new HashSet();
+    }
+
+    /// <summary>A time zone by identifier (over the system's zones).</summary>
+    public sealed class TimeZone
+    {
+        private readonly System.TimeZoneInfo zone;
+
+        private TimeZone(System.TimeZoneInfo zone) { this.zone = zone; }
+
+        /// <summary>The zone of that identifier, or UTC when it is unknown.</summary>
+        public static TimeZone getTimeZone(string id)
+        {
+            try
+            {
+                return new TimeZone(System.TimeZoneInfo.FindSystemTimeZoneById(id));
+            }
+            catch (System.Exception e) when (e is System.TimeZoneNotFoundException || e is System.InvalidTimeZoneException || e is System.ArgumentException)
+            {
+                return new TimeZone(System.TimeZoneInfo.Utc);
+            }
+        }
+
+        public static TimeZone getDefault() => new TimeZone(System.TimeZoneInfo.Local);
+
+        public static string[] getAvailableIDs()
+        {
+            var ids = new List<string>();
+            foreach (var zone in System.TimeZoneInfo.GetSystemTimeZones())
+            {
+                ids.Add(zone.Id);
+            }
+            return ids.ToArray();
+        }
+
+        public string getID() => zone.Id;
+        public override bool Equals(object obj) => obj is TimeZone other && other.zone.Id == zone.Id;
+        public override int GetHashCode() => zone.Id.GetHashCode();
+        public override string ToString() => zone.Id;
+    }
+}
