@@ -396,7 +396,7 @@ namespace ch.iterate.mountainduck.windows
                 string workdir = string.IsNullOrWhiteSpace(host.getDefaultPath()) ? "/" : host.getDefaultPath();
                 if (fs == null)
                 {
-                    Mounts.Mount(bookmark, (l, select) => Reveal(fs, workdir, bookmark, l));
+                    Mounts.Mount(bookmark, (l, select) => Reveal(FilesystemMountRegistry.get().get(bookmark), workdir, bookmark, l));
                 }
                 else
                 {

@@ -19,7 +19,7 @@ namespace ch.iterate.mountainduck.windows.Reporting
             report.Add("Application", string.Join(Environment.NewLine,
                 $"Name: {info.AppName}",
                 $"Version: {assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion ?? assembly.GetName().Version?.ToString()}",
-                $"Date: {DateTime.Now.ToString("u", CultureInfo.InvariantCulture)}"));
+                $"Date: {DateTime.UtcNow.ToString("u", CultureInfo.InvariantCulture)}"));
             report.Add("Environment", string.Join(Environment.NewLine,
                 $"Operating system: {RuntimeInformation.OSDescription} ({Environment.OSVersion})",
                 $"Architecture: {RuntimeInformation.OSArchitecture}, process {RuntimeInformation.ProcessArchitecture}",

@@ -99,22 +99,24 @@ namespace ch.cyberduck.core.aquaticprime
 
         public bool verify(LicenseVerifierCallback callback)
         {
-            callback.failure(new InvalidLicenseException($"Invalid registration key {name}", "No key to verify the signature is available."));
+            callback.failure(name == null
+                ? new InvalidLicenseException("No registration key found", "No registration key is installed.")
+                : new InvalidLicenseException($"Invalid registration key {name}", "No key to verify the signature is available."));
             return false;
         }
 
         public override string ToString()
         {
-            return $"License {name} ({getEntitlement()})";
+            return name == null ? "No license" : $"License {name} ({getEntitlement()})";
         }
     }
 
     public static class LicenseFactory
     {
-        /// <summary>No registration key is installed.</summary>
+        /// <summary>No registration key is installed: the licence without a file.</summary>
         public static License find()
         {
-            return new KeyLicense("none", new Dictionary<string, string>());
+            return new KeyLicense(null, new Dictionary<string, string>());
         }
 
         /// <summary>Reads the key file; an unreadable file gives a licence without values.</summary>

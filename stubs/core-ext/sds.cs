@@ -1,6 +1,6 @@
 // Stand-in for the core library's data-room storage support (ch.cyberduck.core.sds and its
-// generated REST model ch.cyberduck.core.sds.io.swagger.client.model): the upload-share request
-// and the worker that asks the filesystem's share feature to create it.
+// generated REST model ch.cyberduck.core.sds.io.swagger.client.model): the upload-share request,
+// and the worker meant to create it, which is refused: no data-room server exists here.
 using ch.cyberduck.core.exception;
 using ch.cyberduck.core.features;
 using ch.cyberduck.core.sds.io.swagger.client.model;

@@ -2,7 +2,6 @@
 // ch.cyberduck.core.threading actions): a controller runs an action on a worker thread and hands
 // its result or failure to the action's cleanup.
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using ch.cyberduck.core.exception;
@@ -15,17 +14,9 @@ namespace ch.cyberduck.core
         void message(string message);
     }
 
+    /// <summary>Told of the protocol dialogue; the program only registers it.</summary>
     public interface TranscriptListener
     {
-        void log(TranscriptListener.Type request, string message);
-
-        public sealed class Type : java.lang.Enum
-        {
-            public static readonly Type request = new Type("request", 0);
-            public static readonly Type response = new Type("response", 1);
-
-            private Type(string name, int ordinal) : base(name, ordinal) { }
-        }
     }
 
     /// <summary>Work that must run on the controller's own (user interface) thread.</summary>
@@ -45,7 +36,7 @@ namespace ch.cyberduck.core
     }
 
     /// <summary>
-    /// Controller doing the work: background actions run on pool threads (prepare, run, finish),
+    /// Controller doing the work: background actions run on their own threads (prepare, run),
     /// then cleanup gets the result or the failure, on the same thread. Actions on the main thread
     /// go through the synchronization context current when the controller was made.
     /// </summary>
@@ -53,16 +44,9 @@ namespace ch.cyberduck.core
     {
         private static readonly org.apache.logging.log4j.Logger Log = org.apache.logging.log4j.LogManager.getLogger(typeof(AbstractController));
         private readonly SynchronizationContext context = SynchronizationContext.Current;
-        private readonly HashSet<BackgroundAction> running = new HashSet<BackgroundAction>();
 
         public virtual Task background(BackgroundAction action)
         {
-            action.init();
-            lock (running)
-            {
-                running.Add(action);
-            }
-            start(action);
             return Task.Factory.StartNew(() => Execute(action), CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default);
         }
 
@@ -84,10 +68,6 @@ namespace ch.cyberduck.core
                 Log.error($"Unhandled failure in {action}", e);
                 failure = new BackgroundException(e.Message, e);
             }
-            finally
-            {
-                action.finish();
-            }
             try
             {
                 if (failure != null)
@@ -99,14 +79,6 @@ namespace ch.cyberduck.core
             catch (Exception e)
             {
                 Log.error($"Failure in cleanup of {action}", e);
-            }
-            finally
-            {
-                lock (running)
-                {
-                    running.Remove(action);
-                }
-                stop(action);
             }
         }
 
@@ -128,25 +100,11 @@ namespace ch.cyberduck.core
             }
         }
 
-        public virtual void start(BackgroundAction action) { }
-
-        public virtual void cancel(BackgroundAction action) => action.cancel();
-
-        public virtual void stop(BackgroundAction action) { }
-
         public virtual void message(string message)
         {
             if (Log.isDebugEnabled())
             {
                 Log.debug(message);
-            }
-        }
-
-        public virtual void log(TranscriptListener.Type request, string message)
-        {
-            if (Log.isTraceEnabled())
-            {
-                Log.trace($"{request} {message}");
             }
         }
     }
@@ -204,58 +162,33 @@ namespace ch.cyberduck.core
 
 namespace ch.cyberduck.core.threading
 {
+    /// <summary>Told when background actions start and stop; the program only registers it.</summary>
     public interface BackgroundActionListener
     {
-        void start(BackgroundAction action);
-
-        void cancel(BackgroundAction action);
-
-        void stop(BackgroundAction action);
     }
 
     /// <summary>
-    /// Work done by a controller: init on the calling thread, then prepare, run and finish on a
-    /// worker thread, then cleanup with the result or the failure.
+    /// Work done by a controller: prepare and run on a worker thread, then cleanup with the result
+    /// or the failure.
     /// </summary>
     public interface BackgroundAction
     {
-        void init();
-
         void prepare();
 
         object run();
 
-        void finish();
-
         void cleanup(object result, BackgroundException failure);
-
-        void cancel();
 
         string getActivity();
     }
 
     public abstract class AbstractBackgroundAction : BackgroundAction
     {
-        private volatile bool canceled;
-
-        public virtual void init() { }
-
-        /// <summary>Fails with a cancel when the action was cancelled before it started.</summary>
-        public virtual void prepare()
-        {
-            if (canceled)
-            {
-                throw new ConnectionCanceledException();
-            }
-        }
+        public virtual void prepare() { }
 
         public abstract object run();
 
-        public virtual void finish() { }
-
         public virtual void cleanup(object result, BackgroundException failure) { }
-
-        public virtual void cancel() => canceled = true;
 
         public virtual string getActivity() => GetType().Name;
 

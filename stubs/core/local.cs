@@ -61,14 +61,11 @@ namespace ch.cyberduck.core.local
 
     public interface TemporaryFileService
     {
-        /// <summary>A new file name in a folder of its own below the temporary folder.</summary>
-        Local create(string name);
-
         /// <summary>Deletes everything created.</summary>
         void shutdown();
     }
 
-    /// <summary>Temporary files below one folder of the system's temporary folder, deleted on shutdown.</summary>
+    /// <summary>Temporary files below one folder (of the system's temporary folder), deleted on shutdown.</summary>
     public class DefaultTemporaryFileService : TemporaryFileService
     {
         private readonly Local root;
@@ -78,13 +75,6 @@ namespace ch.cyberduck.core.local
         protected DefaultTemporaryFileService(Local root)
         {
             this.root = root;
-        }
-
-        public Local create(string name)
-        {
-            Local folder = LocalFactory.get(root, Guid.NewGuid().ToString());
-            folder.mkdir();
-            return LocalFactory.get(folder, name);
         }
 
         public void shutdown()

@@ -68,7 +68,7 @@ namespace ch.cyberduck.core.preferences
             }
         }
 
-        public string getDefault(string key)
+        private string getDefault(string key)
         {
             lock (sync)
             {
@@ -112,9 +112,19 @@ namespace ch.cyberduck.core.preferences
             {
                 return;
             }
+            Dictionary<string, string> read;
+            try
+            {
+                read = PropertiesFile.Read(file);
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                org.apache.logging.log4j.LogManager.getLogger(typeof(Preferences)).warn($"Failure reading {file}", e);
+                return;
+            }
             lock (sync)
             {
-                foreach (var entry in PropertiesFile.Read(file))
+                foreach (var entry in read)
                 {
                     values[entry.Key] = entry.Value;
                 }

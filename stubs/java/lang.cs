@@ -1,5 +1,6 @@
 // Stand-in for the java.lang part of the Java runtime the core libraries were compiled against:
-// boxed numbers and booleans, the exception roots (all deriving from System.Exception), Iterable.
+// boxed numbers and booleans, the exception root (deriving from System.Exception), Iterable and
+// the base of Java-style enums.
 namespace java.lang
 {
     public interface Iterable

@@ -28,16 +28,14 @@ namespace org.apache.logging.log4j
 
     public class Logger
     {
-        private const int TRACE = 0, DEBUG = 1, INFO = 2, WARN = 3, ERROR = 4, FATAL = 5;
+        private const int DEBUG = 1, INFO = 2, WARN = 3, ERROR = 4, FATAL = 5;
         private readonly string name;
 
         internal Logger(string name) { this.name = name; }
 
-        public bool isTraceEnabled() => Enabled(TRACE);
         public bool isDebugEnabled() => Enabled(DEBUG);
         public bool isInfoEnabled() => Enabled(INFO);
 
-        public void trace(object message, params object[] args) => Log(TRACE, message, args);
         public void debug(object message, params object[] args) => Log(DEBUG, message, args);
         public void info(object message, params object[] args) => Log(INFO, message, args);
         public void warn(object message, params object[] args) => Log(WARN, message, args);
