@@ -14,7 +14,7 @@ namespace ch.iterate.mountainduck.windows.Tests
     {
         // The program's MountController and BookmarkController need the WPF application, so the
         // two collaborators are small recorders here.
-        private class Mounts : IMountService
+        private class MountRecorder : IMountService
         {
             public readonly List<Host> Mounted = new List<Host>();
             public readonly List<(Host, bool, bool)> Disconnected = new List<(Host, bool, bool)>();
@@ -39,7 +39,7 @@ namespace ch.iterate.mountainduck.windows.Tests
             public bool TryDisconnectAll() => throw new NotSupportedException();
         }
 
-        private class Bookmarks : IBookmarkService
+        private class BookmarkRecorder : IBookmarkService
         {
             public readonly List<Host> Updates = new List<Host>();
 
@@ -61,8 +61,8 @@ namespace ch.iterate.mountainduck.windows.Tests
             public void UpdateMenu() => throw new NotSupportedException();
         }
 
-        private readonly Mounts mounts = new Mounts();
-        private readonly Bookmarks bookmarks = new Bookmarks();
+        private readonly MountRecorder mounts = new MountRecorder();
+        private readonly BookmarkRecorder bookmarks = new BookmarkRecorder();
         private readonly Host host = new Host(ProtocolFactory.get().forName("sftp"), "example.net", 22);
 
         [Theory]

@@ -298,8 +298,6 @@ namespace ch.cyberduck.core
         }
 
         public virtual void load() => collectionLoaded();
-
-        public virtual void save() { }
     }
 
     /// <summary>
@@ -445,15 +443,6 @@ namespace ch.cyberduck.core
             base.collectionItemChanged(item);
         }
 
-        /// <summary>Writes every bookmark file again.</summary>
-        public override void save()
-        {
-            foreach (object o in toArray())
-            {
-                Write((Host)o);
-            }
-        }
-
         protected void Write(Host host)
         {
             folder.mkdir();
@@ -529,16 +518,6 @@ namespace ch.cyberduck.core
                     }
                 };
                 watcher.EnableRaisingEvents = true;
-            }
-        }
-
-        /// <summary>Stops watching the folder.</summary>
-        public void shutdown()
-        {
-            lock (fileListeners)
-            {
-                watcher?.Dispose();
-                watcher = null;
             }
         }
 
