@@ -10,5 +10,22 @@ namespace Hardcodet.Wpf.TaskbarNotification
         {
             ForceCreate(false);
         }
+
+        /// <summary>Like the original's, settable from any thread (the tray animation sets it from a timer).</summary>
+        public new System.Drawing.Icon Icon
+        {
+            get => Dispatcher.CheckAccess() ? base.Icon : Dispatcher.Invoke(() => base.Icon);
+            set
+            {
+                if (Dispatcher.CheckAccess())
+                {
+                    base.Icon = value;
+                }
+                else
+                {
+                    Dispatcher.InvokeAsync(() => base.Icon = value);
+                }
+            }
+        }
     }
 }

@@ -806,9 +806,7 @@ namespace ch.cyberduck.core
             }
             try
             {
-                string temporary = file.getAbsolute() + ".tmp";
-                File.WriteAllLines(temporary, lines);
-                File.Move(temporary, file.getAbsolute(), true);
+                File.WriteAllLines(file.getAbsolute(), lines);
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {

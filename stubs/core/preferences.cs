@@ -219,6 +219,7 @@ namespace ch.cyberduck.core.preferences
             d["update.check"] = "true";
 
             // Web addresses of the vendor are not known to this stand-in.
+            d["website.home"] = string.Empty;
             d["website.help"] = string.Empty;
             d["website.buy"] = string.Empty;
             d["website.crash"] = string.Empty;

@@ -391,7 +391,7 @@ namespace ch.iterate.mountainduck.fs
         }
     }
 
-    /// <summary>Mounts the filesystem, registers it and reveals its mount point.</summary>
+    /// <summary>Mounts the filesystem, registers it, records the bookmark in the history and reveals its mount point.</summary>
     public class FilesystemMountBackgroundAction : AbstractBackgroundAction
     {
         private readonly Filesystem fs;
@@ -407,6 +407,7 @@ namespace ch.iterate.mountainduck.fs
         {
             fs.mount();
             FilesystemMountRegistry.get().add(fs);
+            HistoryCollection.defaultCollection().add(fs.getHost());
             reveal?.reveal(fs.getMountpoint(), false);
             return fs;
         }
