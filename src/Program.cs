@@ -8,7 +8,8 @@ using Windows.Win32.System.Com;
 namespace ch.iterate.mountainduck.windows
 {
     /// <summary>
-    /// Start of the program. The first instance takes the single-instance mutex and runs the app.
+    /// Start of the program. The first instance takes the single-instance mutex and runs the app,
+    /// which hands its own arguments on in the same way once it has started.
     /// A later start hands its arguments to the running instance and ends:
     /// no argument calls NewInstance; "--query NAME" QueryProperty; "--set NAME VALUE"
     /// SetProperty; any other argument goes to UrlHandler and, when that does not handle it, to
@@ -62,7 +63,7 @@ namespace ch.iterate.mountainduck.windows
             }
         }
 
-        private static void HandOver(IMountainDuckApplication running, string[] args)
+        internal static void HandOver(IMountainDuckApplication running, string[] args)
         {
             if (args.Length == 0)
             {

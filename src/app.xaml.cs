@@ -900,6 +900,12 @@ namespace ch.iterate.mountainduck.windows
             // Done last, so a process that finds this object through the running object table sees
             // an app whose bookmarks, mounts and menu are already set up.
             SetupIPC();
+
+            // The first start's arguments are handed on as a later start's are.
+            if (e.Args.Length > 0)
+            {
+                Program.HandOver(this, e.Args);
+            }
         }
 
         private static void SafeReleaseDispose(object value)

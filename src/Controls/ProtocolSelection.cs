@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using ch.cyberduck.core;
@@ -10,7 +11,8 @@ namespace ch.iterate.mountainduck.windows.Controls
 {
     /// <summary>
     /// Drop-down of the enabled protocols as ProtocolViewModel items, grouped and ordered by
-    /// Groups (bundled protocols of the listed types first, all others last).
+    /// Groups (bundled protocols of the listed types first, all others last). The group names are
+    /// indexes, so each group is headed by a plain separator line only.
     /// </summary>
     public class ProtocolSelection : ComboBox
     {
@@ -27,6 +29,7 @@ namespace ch.iterate.mountainduck.windows.Controls
                 .ThenBy(p => p.Description)
                 .ToList());
             view.GroupDescriptions.Add(grouping);
+            GroupStyle.Add(new GroupStyle { HeaderTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(typeof(Separator)) } });
             ItemsSource = view;
         }
     }

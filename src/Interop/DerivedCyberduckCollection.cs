@@ -10,6 +10,8 @@ namespace ch.iterate.mountainduck.windows.Interop
     /// Items made from the items of a source collection, one per source item, kept in step with
     /// the source. An item is made once and kept while its source item stays; the order is the
     /// source's, or by the sort key when one is given. Any change of the source raises a reset.
+    /// Each read or lookup first brings the items in step with the source, so a reader that hears
+    /// of a change before this collection does still sees the source's current items.
     /// </summary>
     public class DerivedCyberduckCollection<TSource, T> : IEnumerable<T>, INotifyCollectionChanged
     {
@@ -41,6 +43,7 @@ namespace ch.iterate.mountainduck.windows.Interop
         {
             lock (sync)
             {
+                Update();
                 return items.TryGetValue(key, out T item) ? item : default;
             }
         }
@@ -49,6 +52,7 @@ namespace ch.iterate.mountainduck.windows.Interop
         {
             lock (sync)
             {
+                Update();
                 return ordered.Find(match);
             }
         }
@@ -57,6 +61,7 @@ namespace ch.iterate.mountainduck.windows.Interop
         {
             lock (sync)
             {
+                Update();
                 return ordered.ToList().GetEnumerator();
             }
         }

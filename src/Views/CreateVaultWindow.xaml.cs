@@ -20,7 +20,11 @@ namespace ch.iterate.mountainduck.windows.Views
 
         private void Create_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = !string.IsNullOrWhiteSpace(((NewVaultViewModel)DataContext).Name);
+            // A blank name keeps the dialog open.
+            if (!string.IsNullOrWhiteSpace(((NewVaultViewModel)DataContext).Name))
+            {
+                DialogResult = true;
+            }
         }
 
         private void Passphrase_PasswordChanged(object sender, RoutedEventArgs e)

@@ -9,7 +9,8 @@ namespace ch.iterate.mountainduck.windows.ViewModels.BookmarkViewModels;
 
 /// <summary>
 /// The bookmark editor: one view model per panel. A write in one panel saves a saved bookmark and
-/// refreshes every panel, as fields depend on each other (protocol decides port and panels shown).
+/// refreshes the other panels, as fields depend on each other (protocol decides port and panels
+/// shown); the panel that wrote keeps its text.
 /// </summary>
 public class BookmarkViewModel : ReactiveObject
 {
@@ -40,7 +41,7 @@ public class BookmarkViewModel : ReactiveObject
         };
         foreach (var panel in Panels)
         {
-            panel.Written += (_, _) => Changed();
+            panel.Written += (sender, _) => Changed(sender);
         }
         Connect = ReactiveCommand.Create(OnConnect);
     }
@@ -48,7 +49,7 @@ public class BookmarkViewModel : ReactiveObject
     public BackedHostBridge Bookmark { get; }
 
     /// <summary>
-    /// Adds a new bookmark to the saved ones and mounts it.
+    /// Adds a new bookmark to the saved ones and mounts it unless it is mounted.
     /// </summary>
     public ReactiveCommand<Unit, Unit> Connect { get; }
 
@@ -56,7 +57,7 @@ public class BookmarkViewModel : ReactiveObject
 
     public IReadOnlyList<BookmarkPanelViewModel> Panels { get; }
 
-    private void Changed()
+    private void Changed(object writer)
     {
         if (bookmarks.Bookmarks.Contains(Host))
         {
@@ -64,7 +65,10 @@ public class BookmarkViewModel : ReactiveObject
         }
         foreach (var panel in Panels)
         {
-            panel.Refresh();
+            if (panel != writer)
+            {
+                panel.Refresh();
+            }
         }
     }
 
@@ -74,6 +78,9 @@ public class BookmarkViewModel : ReactiveObject
         {
             bookmarks.Bookmarks.Add(Host);
         }
-        mounts.Mount(Host);
+        if (!mounts.IsMounted(Host))
+        {
+            mounts.Mount(Host);
+        }
     }
 }
