@@ -100,6 +100,7 @@ namespace ch.iterate.mountainduck.windows.Tests
 
         public void Dispose()
         {
+            controller.Dispose();
             foreach (Filesystem fs in registry.values())
             {
                 registry.remove(fs);
@@ -195,7 +196,7 @@ namespace ch.iterate.mountainduck.windows.Tests
             registry.addListener(listener);
             try
             {
-                ejected.Eject();
+                System.IO.Directory.Delete(ejected.getMountpoint().getAbsolute());
 
                 Assert.Same(ejected, await listener.Unmounted.Task.WaitAsync(Timeout));
                 Assert.Same(other, registry.get(other.getHost()));

@@ -391,14 +391,19 @@ namespace ch.iterate.mountainduck.fs
         }
     }
 
-    /// <summary>Mounts the filesystem, registers it, records the bookmark in the history and reveals its mount point.</summary>
+    /// <summary>
+    /// Mounts the filesystem, registers it, records the bookmark in the history and reveals its
+    /// mount point; a failed mount is told to the user through the controller's alert callback.
+    /// </summary>
     public class FilesystemMountBackgroundAction : AbstractBackgroundAction
     {
+        private readonly Controller controller;
         private readonly Filesystem fs;
         private readonly RevealService reveal;
 
         public FilesystemMountBackgroundAction(Controller controller, Filesystem fs, RevealService reveal)
         {
+            this.controller = controller;
             this.fs = fs;
             this.reveal = reveal;
         }
@@ -410,6 +415,14 @@ namespace ch.iterate.mountainduck.fs
             HistoryCollection.defaultCollection().add(fs.getHost());
             reveal?.reveal(fs.getMountpoint(), false);
             return fs;
+        }
+
+        public override void cleanup(object result, BackgroundException failure)
+        {
+            if (failure != null)
+            {
+                AlertCallbackFactory.get(controller).alert(fs.getHost(), failure);
+            }
         }
     }
 
@@ -503,42 +516,17 @@ namespace ch.iterate.mountainduck.fs
     }
 
     /// <summary>
-    /// Checks every mounted filesystem once a minute; one whose mount point has gone (ejected from
-    /// outside) is unmounted and removed from the registry.
+    /// Starts and stops the core's scheduled work for each mounted filesystem; the stand-in
+    /// filesystems have none, so the program only registers it.
     /// </summary>
     public class SchedulerMountRegistryListener : FilesystemMountRegistry.Listener
     {
-        private readonly Dictionary<Filesystem, System.Threading.Timer> timers = new Dictionary<Filesystem, System.Threading.Timer>();
-
         public void mounted(Filesystem fs)
         {
-            lock (timers)
-            {
-                if (!timers.ContainsKey(fs))
-                {
-                    timers[fs] = new System.Threading.Timer(_ => Check(fs), null, TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1));
-                }
-            }
         }
 
         public void unmounted(Filesystem fs)
         {
-            lock (timers)
-            {
-                if (timers.Remove(fs, out System.Threading.Timer timer))
-                {
-                    timer.Dispose();
-                }
-            }
-        }
-
-        private static void Check(Filesystem fs)
-        {
-            if (!ReferenceEquals(fs.getMountStatus(), Filesystem.State.closed) && !Directory.Exists(fs.getMountpoint().getAbsolute()))
-            {
-                fs.unmount();
-                FilesystemMountRegistry.get().remove(fs);
-            }
         }
     }
 }
