@@ -480,6 +480,7 @@ namespace ch.iterate.mountainduck.windows.Controller {
                 // unmounts below.
                 Backing.removeListener(FilesystemSessionRegistryListener);
                 Backing.removeListener(this);
+                CBFSFilesystem.Ejected -= DriveEjected;
                 foreach (Filesystem filesystem in Backing.values()) {
                     // This blocks for each filesystem in turn and keeps bookmarks, because delete
                     // is false.
