@@ -1,5 +1,5 @@
 // Stand-in for the core library's connection profiles (ch.cyberduck.core.profiles): a profile file
-// (key=value lines, the stand-in's plain format) describes a protocol built on a registered one;
+// (key=value lines, the stand-in's plain format) describes a protocol built on a bundled one;
 // also the profile finder and updater the program registers.
 using System.Collections.Generic;
 using ch.cyberduck.core.preferences;
@@ -19,9 +19,10 @@ namespace ch.cyberduck.core.profiles
     }
 
     /// <summary>
-    /// A protocol described by a profile: "Protocol" names the registered protocol it builds on,
-    /// "Vendor" tells it apart; "Name", "Description", "Default Hostname", "Default Port" and
-    /// "Default Path" override the base. It is enabled only while its base protocol is registered.
+    /// A protocol described by a profile: "Protocol" names the bundled protocol it builds on (also
+    /// when the profile replaces it), "Vendor" tells it apart; "Name", "Description", "Default
+    /// Hostname", "Default Port" and "Default Path" override the base. It is enabled only when that
+    /// base protocol exists.
     /// </summary>
     public class Profile : AbstractProtocol, Serializable
     {
@@ -34,7 +35,7 @@ namespace ch.cyberduck.core.profiles
 
         private string Value(string key) => values.TryGetValue(key, out string value) && value.Length > 0 ? value : null;
 
-        private Protocol Parent() => ProtocolFactory.get().forName(Value("Protocol"));
+        private Protocol Parent() => ProtocolFactory.get().forBundled(Value("Protocol"));
 
         public override string getIdentifier() => Value("Protocol");
         public override string getProvider() => Value("Vendor") ?? getIdentifier();

@@ -162,20 +162,26 @@ namespace ch.cyberduck.core
     {
         private static readonly ProtocolFactory instance = new ProtocolFactory();
         private readonly List<Protocol> registered = new List<Protocol>();
+        private readonly Protocol[] bundled;
 
         public ProtocolFactory()
         {
-            register(
+            register(bundled = new Protocol[]
+            {
                 new SchemeProtocol("ftp", "FTP (File Transfer Protocol)", Scheme.ftp),
                 new SchemeProtocol("ftps", "FTP-SSL (Explicit AUTH TLS)", Scheme.ftps),
                 new SchemeProtocol("sftp", "SFTP (SSH File Transfer Protocol)", Scheme.sftp),
                 new SchemeProtocol("dav", "WebDAV (HTTP)", Scheme.dav),
                 new SchemeProtocol("davs", "WebDAV (HTTPS)", Scheme.davs),
                 new SchemeProtocol("s3", "S3 (Amazon Simple Storage Service)", Scheme.s3),
-                new SchemeProtocol("smb", "SMB (Server Message Block)", Scheme.smb));
+                new SchemeProtocol("smb", "SMB (Server Message Block)", Scheme.smb)
+            });
         }
 
         public static ProtocolFactory get() => instance;
+
+        /// <summary>The bundled protocol with that identifier, also when a profile replaced it.</summary>
+        public Protocol forBundled(string identifier) => Array.Find(bundled, p => p.getIdentifier() == identifier);
 
         /// <summary>Adds protocols; one with the same identifier and provider is replaced.</summary>
         public void register(params Protocol[] protocols)

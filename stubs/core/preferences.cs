@@ -191,6 +191,8 @@ namespace ch.cyberduck.core.preferences
             d["cryptomator.vault.pepper"] = string.Empty;
 
             d["factory.notification.class"] = "ch.iterate.mountainduck.windows.Services.DesktopNotificationService, " + name;
+            d["factory.infoservice.class"] = "ch.iterate.mountainduck.windows.Services.ExplorerInfoService, " + name;
+            d["factory.vaultservice.class"] = "ch.iterate.mountainduck.windows.Services.VaultController, " + name;
 
             d["fs.connectmode"] = "online";
             d["fs.mount.driveletter"] = string.Empty;

@@ -2,11 +2,11 @@
 // Win32 task dialog it builds a plain WPF window with the same parts: icon, instruction, content,
 // buttons, footer with links, progress bar and the callback (created, timer, hyperlink).
 using System;
-using System.Diagnostics;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
@@ -74,10 +74,10 @@ namespace Ch.Cyberduck.Core.TaskDialog
             this.href = href;
         }
 
-        /// <summary>Opens the link with the shell's default handler.</summary>
+        /// <summary>Opens the link through the core's browser launcher.</summary>
         public void Open()
         {
-            Process.Start(new ProcessStartInfo(href) { UseShellExecute = true });
+            ch.cyberduck.core.local.BrowserLauncherFactory.get().open(href);
         }
     }
 
@@ -99,7 +99,7 @@ namespace Ch.Cyberduck.Core.TaskDialog
 
         internal readonly ProgressBar progress = new ProgressBar { Height = 16, Margin = new Thickness(0, 8, 0, 0) };
         private Window window;
-        private MESSAGEBOX_RESULT button = MESSAGEBOX_RESULT.IDCANCEL;
+        private MESSAGEBOX_RESULT? button;
 
         public string Title { get; set; }
         public TaskDialogIcon? MainIcon { get; set; }
@@ -113,8 +113,10 @@ namespace Ch.Cyberduck.Core.TaskDialog
         public string Footer { get; set; }
         public TaskDialogHandler Callback { get; set; }
         public bool EnableCallbackTimer { get; set; }
+        public bool AllowDialogCancellation { get; set; }
 
-        /// <summary>Shows the dialog modally, owned by the given window handle when not zero.</summary>
+        /// <summary>Shows the dialog modally, owned by the given window handle when not zero. Its X and
+        /// Escape close it (as IDCANCEL) only when cancellation is allowed or a Cancel button is shown.</summary>
         public TaskDialogResult Show(IntPtr owner)
         {
             StackPanel body = new StackPanel { Margin = new Thickness(12) };
@@ -186,9 +188,18 @@ namespace Ch.Cyberduck.Core.TaskDialog
                         (_, _) => Callback?.Invoke(this, new TaskDialogTimerEventArgs(this)), window.Dispatcher);
                 }
             };
+            bool cancellable = AllowDialogCancellation || CommonButtons.HasFlag(TASKDIALOG_COMMON_BUTTON_FLAGS.TDCBF_CANCEL_BUTTON);
+            window.Closing += (_, e) => e.Cancel = button == null && !cancellable;
+            window.KeyDown += (_, e) =>
+            {
+                if (e.Key == Key.Escape && cancellable)
+                {
+                    Close(MESSAGEBOX_RESULT.IDCANCEL);
+                }
+            };
             window.Closed += (_, _) => timer?.Stop();
             window.ShowDialog();
-            return new TaskDialogResult(button);
+            return new TaskDialogResult(button ?? MESSAGEBOX_RESULT.IDCANCEL);
         }
 
         internal void Close(MESSAGEBOX_RESULT id)

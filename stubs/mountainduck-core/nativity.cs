@@ -1,10 +1,13 @@
 // Stand-in for the core library's Explorer integration (ch.iterate.mountainduck.nativity): the
 // context menu and file icon services keep the mounted folders they serve (told by the
-// mount-registry listener) and the Windows control they talk through.
+// mount-registry listener) and the Windows control they talk through; the context menu offers
+// "Info" and "New Vault" for files in those folders and hands a chosen entry to the program's
+// services.
 using System.Collections.Generic;
 using ch.cyberduck.core;
 using ch.iterate.mountainduck.core.Fs;
 using ch.iterate.mountainduck.fs;
+using ch.iterate.mountainduck.service;
 using com.liferay.nativity.control;
 
 namespace ch.iterate.mountainduck.nativity
@@ -12,7 +15,7 @@ namespace ch.iterate.mountainduck.nativity
     /// <summary>Keeps the mount folders an Explorer extension serves and the channel to it.</summary>
     public abstract class NativityService
     {
-        private readonly HashSet<string> folders = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, Filesystem> folders = new Dictionary<string, Filesystem>(System.StringComparer.OrdinalIgnoreCase);
 
         protected NativityService(NativityControl control)
         {
@@ -26,7 +29,9 @@ namespace ch.iterate.mountainduck.nativity
         {
             lock (folders)
             {
-                if (folders.Add(fs.getMountpoint().getAbsolute()) && folders.Count == 1)
+                bool first = folders.Count == 0;
+                folders[fs.getMountpoint().getAbsolute()] = fs;
+                if (first)
                 {
                     Control.connect();
                 }
@@ -40,12 +45,120 @@ namespace ch.iterate.mountainduck.nativity
                 folders.Remove(fs.getMountpoint().getAbsolute());
             }
         }
+
+        /// <summary>The filesystem of the served folder that is or holds every one of the files, or null.</summary>
+        protected Filesystem find(string[] files)
+        {
+            lock (folders)
+            {
+                foreach (var entry in folders)
+                {
+                    if (files.Length > 0 && System.Array.TrueForAll(files, file => Relative(entry.Key, file) != null))
+                    {
+                        return entry.Value;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The file's path below the folder ("" for the folder itself), or null when outside it.</summary>
+        protected static string Relative(string folder, string file)
+        {
+            string relative = System.IO.Path.GetRelativePath(folder, file);
+            return relative == "." ? string.Empty
+                : relative == ".." || relative.StartsWith(".." + System.IO.Path.DirectorySeparatorChar) || System.IO.Path.IsPathRooted(relative) ? null
+                : relative;
+        }
     }
 
+    /// <summary>
+    /// The Explorer context menu: "Info" and "New Vault" for files in a served folder, each handed,
+    /// with the filesystem, the files' remote paths and the Explorer window, to the program's info
+    /// and vault services. The Explorer extension is a device: it would call getMenuItems and
+    /// fireAction.
+    /// </summary>
     public class ContextMenuService : NativityService
     {
-        public ContextMenuService(NativityControl control) : base(control)
+        public const string Info = "Info";
+        public const string NewVault = "New Vault";
+
+        private readonly InfoService info;
+        private readonly VaultService vault;
+
+        public ContextMenuService(NativityControl control, Controller controller) : base(control)
         {
+            info = InfoServiceFactory.get(controller);
+            vault = VaultServiceFactory.get(controller);
+        }
+
+        /// <summary>The entries for the files selected in Explorer; none unless a served folder holds them all.</summary>
+        public List<string> getMenuItems(string[] files)
+        {
+            List<string> items = new List<string>();
+            if (find(files) != null)
+            {
+                if (info != null)
+                {
+                    items.Add(Info);
+                }
+                if (vault != null)
+                {
+                    items.Add(NewVault);
+                }
+            }
+            return items;
+        }
+
+        /// <summary>
+        /// Runs the entry chosen for the selected files in the Explorer window with the given handle.
+        /// A new vault goes into the first file when it is a folder, else into the folder holding it.
+        /// </summary>
+        public void fireAction(string item, string[] files, long window)
+        {
+            Filesystem fs = find(files);
+            if (fs == null)
+            {
+                return;
+            }
+            java.util.ArrayList selected = new java.util.ArrayList();
+            foreach (string file in files)
+            {
+                selected.add(Remote(fs, file));
+            }
+            if (item == Info && info != null)
+            {
+                (info as WindowAwareService)?.withWindow(java.lang.Long.valueOf(window));
+                info.open(fs, selected, new InvalidatingReloadService(fs));
+            }
+            else if (item == NewVault && vault != null)
+            {
+                string folder = System.IO.Directory.Exists(files[0]) ? files[0] : System.IO.Path.GetDirectoryName(files[0]);
+                (vault as WindowAwareService)?.withWindow(java.lang.Long.valueOf(window));
+                vault.create(fs, Remote(fs, folder), new VaultReload(fs, LocalFactory.get(folder)));
+            }
+        }
+
+        /// <summary>The remote path of a local file in the filesystem's folder.</summary>
+        private static Path Remote(Filesystem fs, string file)
+        {
+            return fs.getComposer().compose(fs.getOperations().getWorkdir(), Relative(fs.getMountpoint().getAbsolute(), file),
+                java.util.EnumSet.of(System.IO.Directory.Exists(file) ? AbstractPath.Type.directory : AbstractPath.Type.file));
+        }
+
+        /// <summary>Makes Explorer show the new vault in the folder it was created in.</summary>
+        private class VaultReload : VaultService.Callback
+        {
+            private readonly Filesystem fs;
+            private readonly Local folder;
+
+            public VaultReload(Filesystem fs, Local folder)
+            {
+                this.fs = fs;
+                this.folder = folder;
+            }
+
+            public void created(Path vault) => new InvalidatingReloadService(fs).reload(vault, folder);
         }
     }
 

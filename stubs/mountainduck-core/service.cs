@@ -1,7 +1,8 @@
 // Stand-in for the core library's service contracts (ch.iterate.mountainduck.service) that the
 // program implements or calls: revealing a location in Explorer (always, by preference, never, or
 // for a clicked notification), the mount and reveal callback, disk usage, thread dumps, vaults,
-// the info window and reloading a folder after a change.
+// the info window (both built from the class a setting names) and reloading a folder after a
+// change.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -123,6 +124,34 @@ namespace ch.iterate.mountainduck.service
         }
 
         void open(Filesystem filesystem, java.util.List selected, Reload callback);
+    }
+
+    /// <summary>
+    /// Builds, for a controller, the class named by the "factory.infoservice.class" setting (the
+    /// program's info window); null when the setting names no class that loads.
+    /// </summary>
+    public static class InfoServiceFactory
+    {
+        public static InfoService get(Controller controller)
+        {
+            string name = PreferencesFactory.get().getProperty("factory.infoservice.class");
+            Type type = string.IsNullOrEmpty(name) ? null : Type.GetType(name);
+            return type != null ? (InfoService)Activator.CreateInstance(type, controller) : null;
+        }
+    }
+
+    /// <summary>
+    /// Builds, for a controller, the class named by the "factory.vaultservice.class" setting (the
+    /// program's new vault dialog); null when the setting names no class that loads.
+    /// </summary>
+    public static class VaultServiceFactory
+    {
+        public static VaultService get(Controller controller)
+        {
+            string name = PreferencesFactory.get().getProperty("factory.vaultservice.class");
+            Type type = string.IsNullOrEmpty(name) ? null : Type.GetType(name);
+            return type != null ? (VaultService)Activator.CreateInstance(type, controller) : null;
+        }
     }
 
     /// <summary>

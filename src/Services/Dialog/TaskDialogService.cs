@@ -56,6 +56,7 @@ namespace ch.iterate.mountainduck.windows.Services
                 Footer = footer,
                 Callback = callback,
                 EnableCallbackTimer = enableCallbackTimer,
+                AllowDialogCancellation = allowDialogCancellation,
             };
             IntPtr owner = hWndParent;
             if (owner == IntPtr.Zero && enableParentWindow)
