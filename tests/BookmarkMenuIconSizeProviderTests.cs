@@ -13,7 +13,7 @@ namespace ch.iterate.mountainduck.windows.Tests
         public void SizesFollowThePreferenceThresholds(int preference, int width, int protocolIcon)
         {
             PreferencesFactory.set(new ch.cyberduck.core.preferences.Preferences());
-            PreferencesFactory.get().setProperty("bookmark.menu.icon.size", preference);
+            PreferencesFactory.get().setProperty("bookmark.menu.icon.size", preference.ToString());
 
             Assert.Equal(width, BookmarkMenuIconSizeProvider.Instance.HostMenuIconWidth);
             Assert.Equal(protocolIcon, BookmarkMenuIconSizeProvider.Instance.ProtocolIconSize);

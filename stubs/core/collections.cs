@@ -37,14 +37,6 @@ namespace ch.cyberduck.core
             }
         }
 
-        public void removeListener(CollectionListener listener)
-        {
-            lock (listeners)
-            {
-                listeners.Remove(listener);
-            }
-        }
-
         private CollectionListener[] Listeners()
         {
             lock (listeners)
@@ -64,7 +56,6 @@ namespace ch.cyberduck.core
         public override bool contains(object o) { lock (sync) { return base.contains(o); } }
         public override object[] toArray() { lock (sync) { return base.toArray(); } }
         public override object get(int index) { lock (sync) { return base.get(index); } }
-        public override int indexOf(object o) { lock (sync) { return base.indexOf(o); } }
 
         public override bool add(object o)
         {
@@ -96,17 +87,6 @@ namespace ch.cyberduck.core
             {
                 collectionItemRemoved(o);
             }
-            return removed;
-        }
-
-        public override object remove(int index)
-        {
-            object removed;
-            lock (sync)
-            {
-                removed = base.remove(index);
-            }
-            collectionItemRemoved(removed);
             return removed;
         }
 
@@ -427,13 +407,6 @@ namespace ch.cyberduck.core
             return base.remove(o);
         }
 
-        public override object remove(int index)
-        {
-            object o = get(index);
-            remove(o);
-            return o;
-        }
-
         public override void collectionItemChanged(object item)
         {
             if (item is Host host && contains(host))
@@ -477,14 +450,6 @@ namespace ch.cyberduck.core
             lock (fileListeners)
             {
                 fileListeners.Add(listener);
-            }
-        }
-
-        public void removeListener(HostFileListener listener)
-        {
-            lock (fileListeners)
-            {
-                fileListeners.Remove(listener);
             }
         }
 

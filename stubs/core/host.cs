@@ -65,23 +65,14 @@ namespace ch.cyberduck.core
 
         public sealed class Type : java.lang.Enum
         {
-            public enum __Enum { ftp, sftp, s3, dav, azure, swift, b2, googlestorage, googledrive, dropbox, onedrive, smb, file, ctera, sds }
+            public enum __Enum { ftp, sftp, s3, dav, smb, file }
 
             public static readonly Type ftp = new Type(__Enum.ftp);
             public static readonly Type sftp = new Type(__Enum.sftp);
             public static readonly Type s3 = new Type(__Enum.s3);
             public static readonly Type dav = new Type(__Enum.dav);
-            public static readonly Type azure = new Type(__Enum.azure);
-            public static readonly Type swift = new Type(__Enum.swift);
-            public static readonly Type b2 = new Type(__Enum.b2);
-            public static readonly Type googlestorage = new Type(__Enum.googlestorage);
-            public static readonly Type googledrive = new Type(__Enum.googledrive);
-            public static readonly Type dropbox = new Type(__Enum.dropbox);
-            public static readonly Type onedrive = new Type(__Enum.onedrive);
             public static readonly Type smb = new Type(__Enum.smb);
             public static readonly Type file = new Type(__Enum.file);
-            public static readonly Type ctera = new Type(__Enum.ctera);
-            public static readonly Type sds = new Type(__Enum.sds);
 
             private Type(__Enum value) : base(value.ToString(), (int)value) { }
 
@@ -355,7 +346,6 @@ namespace ch.cyberduck.core
         public int compareTo(object o) => string.Compare(BookmarkNameProvider.toString(this), BookmarkNameProvider.toString((Host)o), StringComparison.CurrentCultureIgnoreCase);
 
         /// <summary>Bookmarks are the same when their uuid is.</summary>
-        public bool equals(object o) => Equals(o);
         public override bool Equals(object obj) => obj is Host other && string.Equals(other.uuid, uuid);
         public override int GetHashCode() => uuid?.GetHashCode() ?? 0;
 

@@ -13,7 +13,6 @@ namespace ch.cyberduck.core.preferences
     {
         string getProperty(string key);
         bool getBoolean(string key);
-        int getInteger(string key);
     }
 
     /// <summary>Typed reads over getProperty, shared by the application and the host settings.</summary>
@@ -97,12 +96,6 @@ namespace ch.cyberduck.core.preferences
         }
 
         public void setProperty(string key, bool value) => setProperty(key, value ? "true" : "false");
-
-        public void setProperty(string key, int value) => setProperty(key, value.ToString(CultureInfo.InvariantCulture));
-
-        public void setProperty(string key, long value) => setProperty(key, value.ToString(CultureInfo.InvariantCulture));
-
-        public void setProperty(string key, double value) => setProperty(key, value.ToString(CultureInfo.InvariantCulture));
 
         /// <summary>Reads the key=value lines of the settings file, if any.</summary>
         public virtual void load()

@@ -20,21 +20,13 @@ namespace java.util
     public interface Collection : java.lang.Iterable
     {
         int size();
-        bool isEmpty();
         bool contains(object o);
-        bool add(object o);
-        bool remove(object o);
-        void clear();
         object[] toArray();
     }
 
     public interface List : Collection
     {
         object get(int index);
-        object set(int index, object element);
-        void add(int index, object element);
-        object remove(int index);
-        int indexOf(object o);
     }
 
     public interface Set : Collection
@@ -43,15 +35,9 @@ namespace java.util
 
     public interface Map
     {
-        int size();
-        bool isEmpty();
         object get(object key);
-        object put(object key, object value);
-        object remove(object key);
         Set keySet();
-        Collection values();
         Set entrySet();
-        void clear();
 
         public interface Entry
         {
@@ -100,7 +86,6 @@ namespace java.util
         protected abstract ICollection<object> Items { get; }
 
         public virtual int size() => Items.Count;
-        public virtual bool isEmpty() => size() == 0;
         public virtual bool contains(object o) => Items.Contains(o);
         public virtual bool add(object o)
         {
@@ -129,20 +114,7 @@ namespace java.util
 
         protected override ICollection<object> Items => list;
         public virtual object get(int index) => list[index];
-        public virtual object set(int index, object element)
-        {
-            var old = list[index];
-            list[index] = element;
-            return old;
-        }
         public virtual void add(int index, object element) => list.Insert(index, element);
-        public virtual object remove(int index)
-        {
-            var old = list[index];
-            list.RemoveAt(index);
-            return old;
-        }
-        public virtual int indexOf(object o) => list.IndexOf(o);
     }
 
     public class HashSet : AbstractCollection, Set
@@ -153,16 +125,6 @@ namespace java.util
 
         protected override ICollection<object> Items => set;
         public override bool add(object o) => set.AddItem(o);
-        public override bool Equals(object obj) => obj is Set other && other.size() == size() && System.Array.TrueForAll(other.toArray(), contains);
-        public override int GetHashCode()
-        {
-            int hash = 0;
-            foreach (var o in set)
-            {
-                hash += o?.GetHashCode() ?? 0;
-            }
-            return hash;
-        }
     }
 
     /// <summary>Set keeping insertion order.</summary>
@@ -229,8 +191,6 @@ namespace java.util
         private static object Key(object key) => key ?? NullKey;
         private static object Unkey(object key) => ReferenceEquals(key, NullKey) ? null : key;
 
-        public int size() => order.Count;
-        public bool isEmpty() => order.Count == 0;
         public object get(object key) => values_.TryGetValue(Key(key), out var v) ? v : null;
         public object put(object key, object value)
         {
@@ -243,22 +203,6 @@ namespace java.util
             values_[k] = value;
             return old;
         }
-        public object remove(object key)
-        {
-            var k = Key(key);
-            if (!values_.TryGetValue(k, out var old))
-            {
-                return null;
-            }
-            values_.Remove(k);
-            order.Remove(k);
-            return old;
-        }
-        public void clear()
-        {
-            values_.Clear();
-            order.Clear();
-        }
         public Set keySet()
         {
             var set = new HashSet();
@@ -267,15 +211,6 @@ namespace java.util
                 set.add(Unkey(k));
             }
             return set;
-        }
-        public Collection values()
-        {
-            var list = new ArrayList();
-            foreach (var k in order)
-            {
-                list.add(values_[k]);
-            }
-            return list;
         }
         public Set entrySet()
         {
@@ -344,8 +279,6 @@ namespace java.util
                 return new TimeZone(System.TimeZoneInfo.Utc);
             }
         }
-
-        public static TimeZone getDefault() => new TimeZone(System.TimeZoneInfo.Local);
 
         public static string[] getAvailableIDs()
         {
