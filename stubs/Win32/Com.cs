@@ -6,13 +6,6 @@ using System.Runtime.InteropServices;
 
 namespace Windows.Win32.System.Com
 {
-    [Flags]
-    public enum ROT_FLAGS : uint
-    {
-        ROTFLAGS_REGISTRATIONKEEPSALIVE = 1,
-        ROTFLAGS_ALLOWANYCLIENT = 2,
-    }
-
     /// <summary>Passed through only; no IMoniker method is called.</summary>
     [ComImport, Guid("0000000F-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IMoniker
@@ -22,7 +15,7 @@ namespace Windows.Win32.System.Com
     [ComImport, Guid("00000010-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IRunningObjectTable
     {
-        void Register(ROT_FLAGS grfFlags, [MarshalAs(UnmanagedType.IUnknown)] object punkObject, IMoniker pmkObjectName, out uint pdwRegister);
+        void Register(uint grfFlags, [MarshalAs(UnmanagedType.IUnknown)] object punkObject, IMoniker pmkObjectName, out uint pdwRegister);
         void Revoke(uint dwRegister);
         [PreserveSig] int IsRunning(IMoniker pmkObjectName);
         void GetObject(IMoniker pmkObjectName, [MarshalAs(UnmanagedType.IUnknown)] out object ppunkObject);

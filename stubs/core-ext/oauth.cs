@@ -1,5 +1,6 @@
-// Stand-in for the core library's OAuth redirect hub (ch.cyberduck.core.oauth): a sign-in waits
-// under its state value, and the redirect's code is handed to it.
+// Stand-in for the core library's OAuth redirect hub (ch.cyberduck.core.oauth): the redirect's code
+// is handed to the sign-in waiting under its state value. No sign-in runs in the stand-ins, so none
+// waits here.
 using System.Collections.Generic;
 
 namespace ch.cyberduck.core.oauth
@@ -17,14 +18,6 @@ namespace ch.cyberduck.core.oauth
         public static OAuth2TokenListenerRegistry get()
         {
             return instance;
-        }
-
-        public void register(string state, OAuth2TokenListener listener)
-        {
-            lock (listeners)
-            {
-                listeners[state ?? string.Empty] = listener;
-            }
         }
 
         /// <summary>Each listener is told once: the one waiting for this state, removed on delivery.</summary>

@@ -20,12 +20,6 @@ namespace ch.cyberduck.core.updater
             private readonly string revision;
             private readonly string version;
 
-            public Update(string revision, string version)
-            {
-                this.revision = revision;
-                this.version = version;
-            }
-
             public string getRevision() => revision;
 
             public string getVersion() => version;

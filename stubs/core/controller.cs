@@ -30,8 +30,6 @@ namespace ch.cyberduck.core
         /// <summary>Runs the action on a worker thread; the task ends after its cleanup.</summary>
         Task background(BackgroundAction action);
 
-        void invoke(MainAction runnable);
-
         void invoke(MainAction runnable, bool wait);
     }
 
@@ -81,8 +79,6 @@ namespace ch.cyberduck.core
                 Log.error($"Failure in cleanup of {action}", e);
             }
         }
-
-        public void invoke(MainAction runnable) => invoke(runnable, false);
 
         public virtual void invoke(MainAction runnable, bool wait)
         {

@@ -6,8 +6,6 @@ namespace ch.cyberduck.core.exception
     {
         private readonly string detail;
 
-        public BackgroundException() { }
-
         public BackgroundException(System.Exception cause) : base(cause)
         {
             detail = cause?.Message;
@@ -23,11 +21,6 @@ namespace ch.cyberduck.core.exception
             this.detail = detail;
         }
 
-        public BackgroundException(string message, string detail, System.Exception cause) : base(message, cause)
-        {
-            this.detail = detail;
-        }
-
         /// <summary>The longer explanation shown below the message.</summary>
         public string getDetail() => detail;
 
@@ -36,14 +29,12 @@ namespace ch.cyberduck.core.exception
 
     public class AccessDeniedException : BackgroundException
     {
-        public AccessDeniedException() { }
         public AccessDeniedException(string detail) : base("Access denied", detail) { }
         public AccessDeniedException(string detail, System.Exception cause) : base(detail, cause) { }
     }
 
     public class LocalAccessDeniedException : AccessDeniedException
     {
-        public LocalAccessDeniedException() { }
         public LocalAccessDeniedException(string detail) : base(detail) { }
         public LocalAccessDeniedException(string detail, System.Exception cause) : base(detail, cause) { }
     }
@@ -69,6 +60,5 @@ namespace ch.cyberduck.core.exception
     public class NotfoundException : BackgroundException
     {
         public NotfoundException(string detail) : base("Not found", detail) { }
-        public NotfoundException(string detail, System.Exception cause) : base(detail, cause) { }
     }
 }

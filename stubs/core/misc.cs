@@ -18,8 +18,6 @@ namespace ch.cyberduck.core
         private readonly string url;
         private readonly string help;
 
-        public DescriptiveUrl(string url) : this(url, null) { }
-
         public DescriptiveUrl(string url, string help)
         {
             this.url = url;

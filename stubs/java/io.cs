@@ -4,8 +4,6 @@ namespace java.io
 {
     public class IOException : java.lang.Exception
     {
-        public IOException() { }
-        public IOException(string message) : base(message) { }
         public IOException(string message, System.Exception cause) : base(message, cause) { }
         public IOException(System.Exception cause) : base(cause) { }
     }
@@ -34,7 +32,6 @@ namespace java.time
 
         public static Duration ofMinutes(long minutes) => new Duration(System.TimeSpan.FromMinutes(minutes));
         public long toMinutes() => (long)span.TotalMinutes;
-        public override string ToString() => System.Xml.XmlConvert.ToString(span);
     }
 }
 
@@ -48,8 +45,5 @@ namespace java.util
         public Date(long millis) { this.millis = millis; }
 
         public long getTime() => millis;
-        public override bool Equals(object obj) => obj is Date other && other.millis == millis;
-        public override int GetHashCode() => millis.GetHashCode();
-        public override string ToString() => System.DateTimeOffset.FromUnixTimeMilliseconds(millis).ToLocalTime().ToString("R");
     }
 }

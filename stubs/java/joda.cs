@@ -18,8 +18,6 @@ namespace org.joda.time
             var local = new System.DateTime(value.Year, value.Month, value.Day, 0, 0, 0, System.DateTimeKind.Local) + time.Offset;
             return new DateTime(new System.DateTimeOffset(local));
         }
-
-        public override string ToString() => value.ToString("yyyy-MM-dd'T'HH:mm:ss.fffzzz", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public sealed class LocalTime

@@ -25,7 +25,6 @@ namespace java.lang
         public string name() => _name;
         public int ordinal() => _ordinal;
         public override string ToString() => _name;
-        public string toString() => _name;
 
         /// <summary>All constants of an enum type (its public static fields of that type), by ordinal.</summary>
         public static T[] values<T>() where T : Enum
@@ -45,7 +44,6 @@ namespace java.lang
 
     public class Exception : System.Exception
     {
-        public Exception() { }
         public Exception(string message) : base(message) { }
         public Exception(string message, System.Exception cause) : base(message, cause) { }
         public Exception(System.Exception cause) : base(cause?.Message, cause) { }
@@ -58,10 +56,6 @@ namespace java.lang
         public Integer(int value) { this.value = value; }
         public static Integer valueOf(int value) => new Integer(value);
         public int intValue() => value;
-        public long longValue() => value;
-        public override bool Equals(object obj) => obj is Integer other && other.value == value;
-        public override int GetHashCode() => value;
-        public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>Boxed long.</summary>
@@ -71,10 +65,6 @@ namespace java.lang
         public Long(long value) { this.value = value; }
         public static Long valueOf(long value) => new Long(value);
         public long longValue() => value;
-        public int intValue() => (int)value;
-        public override bool Equals(object obj) => obj is Long other && other.value == value;
-        public override int GetHashCode() => value.GetHashCode();
-        public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>Boxed bool.</summary>
@@ -85,8 +75,5 @@ namespace java.lang
         public static readonly Boolean FALSE = new Boolean(false);
         public Boolean(bool value) { this.value = value; }
         public static Boolean valueOf(bool value) => value ? TRUE : FALSE;
-        public override bool Equals(object obj) => obj is Boolean other && other.value == value;
-        public override int GetHashCode() => value ? 1231 : 1237;
-        public override string ToString() => value ? "true" : "false";
     }
 }

@@ -291,8 +291,5 @@ namespace java.util
         }
 
         public string getID() => zone.Id;
-        public override bool Equals(object obj) => obj is TimeZone other && other.zone.Id == zone.Id;
-        public override int GetHashCode() => zone.Id.GetHashCode();
-        public override string ToString() => zone.Id;
     }
 }
