@@ -112,11 +112,15 @@ namespace ch.iterate.mountainduck.windows.Tests
         {
             new BookmarkMountController(mounts, bookmarks).Dispose();
             host.setProperty("bookmarks.folder.monitor.connect.auto", "true");
+            host.setProperty("bookmarks.folder.monitor.disconnect.auto", "true");
 
             bookmarks.RaiseCreated(host);
+            bookmarks.RaiseDeleted(host);
             mounts.RaiseMounted(host);
+            mounts.RaiseUnmounted(host);
 
             Assert.Empty(mounts.Mounted);
+            Assert.Empty(mounts.Disconnected);
             Assert.Empty(bookmarks.Updates);
         }
     }

@@ -16,15 +16,18 @@ namespace ch.iterate.mountainduck.windows.Tests
 
             Quota.Space space = new DiskUsageService().find(LocalFactory.get(path));
 
-            Assert.True(space.available.longValue() > 0);
-            Assert.True(space.used.longValue() >= 0);
-            Assert.Equal(new DriveInfo(path).TotalSize, space.used.longValue() + space.available.longValue());
+            // Others write to the drive meanwhile: the free space may move a little.
+            var drive = new DriveInfo(path);
+            long margin = drive.TotalSize / 100;
+            Assert.InRange(space.available.longValue(), drive.AvailableFreeSpace - margin, drive.AvailableFreeSpace + margin);
+            Assert.Equal(drive.TotalSize, space.used.longValue() + space.available.longValue());
         }
 
         [Fact]
         public void BadPathIsLocalAccessDenied()
         {
-            Assert.Throws<LocalAccessDeniedException>(() => new DiskUsageService().find(LocalFactory.get(string.Empty)));
+            Local unc = LocalFactory.get(@"\\no-such-server\share");
+            Assert.Throws<LocalAccessDeniedException>(() => new DiskUsageService().find(unc));
         }
     }
 }

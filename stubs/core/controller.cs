@@ -1,6 +1,9 @@
 // Stand-in for the core library's background work (ch.cyberduck.core Controller and listeners,
 // ch.cyberduck.core.threading actions): a controller runs an action on a worker thread and hands
-// its result or failure to the action's cleanup.
+// its result or failure to the action's cleanup, and main-thread work to the synchronization
+// context it was made on; a worker action runs a worker. Also the callbacks a controller may
+// stand for: alerts (otherwise logged, never retried) and login and password prompts (otherwise
+// none).
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 // Stand-in for the core library's connection model (ch.cyberduck.core): bookmarks (Host) with
-// their credentials, protocols and schemes, the protocol registry, the URL parser and the name
-// shown for a bookmark.
+// their credentials, protocols and schemes, the protocol registry, the URL parser, the name
+// shown for a bookmark and the credentials configurator (login name from the settings).
 using System;
 using System.Collections.Generic;
 using ch.cyberduck.core.exception;

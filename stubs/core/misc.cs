@@ -1,7 +1,8 @@
 // Stand-in for smaller services of the core library (ch.cyberduck.core): links with a
-// description, help address, terminal for a bookmark, character sets, the cache folder for
-// temporary files, and the types the program only registers (password store, container service,
-// password strength, failure diagnostics).
+// description, help address, SSH terminal for a bookmark, character sets, the cache folder for
+// temporary files, the types the program only registers (password store, container service,
+// password strength, failure diagnostics), and the folder the program runs from
+// (ch.cyberduck.core.preferences).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

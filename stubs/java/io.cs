@@ -1,5 +1,5 @@
-// Stand-in for java.io, java.nio and java.time of the Java runtime: IOException, ByteBuffer over a
-// byte array, Duration over a TimeSpan, Date over epoch milliseconds.
+// Stand-in for java.io, java.nio, java.time and java.util.Date of the Java runtime: IOException,
+// ByteBuffer over a byte array, Duration over a TimeSpan, Date over epoch milliseconds.
 namespace java.io
 {
     public class IOException : java.lang.Exception
