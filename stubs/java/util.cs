@@ -1,6 +1,7 @@
 // Stand-in for the java.util part of the Java runtime: the untyped collection interfaces as the
 // core libraries expose them (Iterator, Collection, List, Set, Map, Comparator), implementations
-// over .NET collections, Optional, EnumSet, Arrays, Collections and TimeZone over the system's zones.
+// over .NET collections, Optional, EnumSet, Arrays, Collections, and TimeZone over the system's
+// zones.
 using System.Collections.Generic;
 
 namespace java.util
