@@ -1,6 +1,9 @@
 // Stand-in for the core library's background work (ch.cyberduck.core Controller and listeners,
 // ch.cyberduck.core.threading actions): a controller runs an action on a worker thread and hands
-// its result or failure to the action's cleanup.
+// its result or failure to the action's cleanup, and main-thread work to the synchronization
+// context it was made on; a worker action runs a worker. Also the callbacks a controller may
+// stand for: alerts (otherwise logged, never retried) and login and password prompts (otherwise
+// none).
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -29,8 +32,6 @@ namespace ch.cyberduck.core
     {
         /// <summary>Runs the action on a worker thread; the task ends after its cleanup.</summary>
         Task background(BackgroundAction action);
-
-        void invoke(MainAction runnable);
 
         void invoke(MainAction runnable, bool wait);
     }
@@ -81,8 +82,6 @@ namespace ch.cyberduck.core
                 Log.error($"Failure in cleanup of {action}", e);
             }
         }
-
-        public void invoke(MainAction runnable) => invoke(runnable, false);
 
         public virtual void invoke(MainAction runnable, bool wait)
         {
