@@ -136,7 +136,7 @@ namespace ch.iterate.mountainduck.windows.Tests
         [InlineData((int)MESSAGEBOX_RESULT.IDCANCEL, false)]
         public void TryDisconnectAllWithConfirmAsksOnlyAboutBusyFilesystems(int answer, bool expected)
         {
-            PreferencesFactory.get().setProperty("browser.disconnect.confirm", true);
+            PreferencesFactory.get().setProperty("browser.disconnect.confirm", "true");
             dialogs.Answer = (MESSAGEBOX_RESULT)answer;
             Mounted("busy").Busy();
             Mounted("idle");

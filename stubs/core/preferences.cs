@@ -95,7 +95,6 @@ namespace ch.cyberduck.core.preferences
             }
         }
 
-        public void setProperty(string key, bool value) => setProperty(key, value ? "true" : "false");
 
         /// <summary>Reads the key=value lines of the settings file, if any.</summary>
         public virtual void load()
