@@ -95,7 +95,6 @@ namespace ch.cyberduck.core.preferences
             }
         }
 
-
         /// <summary>Reads the key=value lines of the settings file, if any.</summary>
         public virtual void load()
         {
