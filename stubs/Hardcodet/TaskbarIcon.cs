@@ -14,7 +14,6 @@ namespace Hardcodet.Wpf.TaskbarNotification
         /// <summary>Like the original's, settable from any thread (the tray animation sets it from a timer).</summary>
         public new System.Drawing.Icon Icon
         {
-            get => Dispatcher.CheckAccess() ? base.Icon : Dispatcher.Invoke(() => base.Icon);
             set
             {
                 if (Dispatcher.CheckAccess())

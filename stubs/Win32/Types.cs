@@ -11,9 +11,7 @@ namespace Windows.Win32.UI.WindowsAndMessaging
     {
         IDOK = 1,
         IDCANCEL = 2,
-        IDABORT = 3,
         IDRETRY = 4,
-        IDIGNORE = 5,
         IDYES = 6,
         IDNO = 7,
         IDCLOSE = 8,

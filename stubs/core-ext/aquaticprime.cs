@@ -4,7 +4,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using ch.cyberduck.core;
 using ch.cyberduck.core.exception;
 
 namespace ch.cyberduck.core.aquaticprime
@@ -147,15 +146,11 @@ namespace ch.cyberduck.core.aquaticprime
     {
         public interface Callback
         {
-            void installed(License trial);
             void failure(InvalidLicenseException failure);
         }
 
-        private readonly Controller controller;
-
         public TrialKeyLicenseService(Controller controller)
         {
-            this.controller = controller;
         }
 
         public void install(Callback callback)

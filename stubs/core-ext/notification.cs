@@ -2,7 +2,6 @@
 // factory builds, once, the class named by the "factory.notification.class" setting (the program's own
 // toast service) and otherwise one that only records notifications in the log.
 using System;
-using System.Collections.Generic;
 using ch.cyberduck.core.preferences;
 
 namespace ch.cyberduck.core.notification
@@ -22,15 +21,13 @@ namespace ch.cyberduck.core.notification
         void unregister();
     }
 
-    /// <summary>Shows nothing: notifications are written to the log and listeners are kept.</summary>
+    /// <summary>Shows nothing: notifications are written to the log, so none is clicked and no listener is kept.</summary>
     public class LoggingNotificationService : NotificationService
     {
         private static readonly org.apache.logging.log4j.Logger log = org.apache.logging.log4j.LogManager.getLogger(typeof(LoggingNotificationService));
-        private readonly List<NotificationService.Listener> listeners = new List<NotificationService.Listener>();
 
         public void addListener(NotificationService.Listener listener)
         {
-            listeners.Add(listener);
         }
 
         public void notify(string group, string identifier, string title, string description)
@@ -40,7 +37,6 @@ namespace ch.cyberduck.core.notification
 
         public void unregister()
         {
-            listeners.Clear();
         }
     }
 

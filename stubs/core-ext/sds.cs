@@ -59,16 +59,10 @@ namespace ch.cyberduck.core.sds
     public class UploadShareWorker : worker.Worker
     {
         private readonly Path file;
-        private readonly CreateUploadShareRequest options;
-        private readonly PasswordCallback callback;
-        private readonly Share.ShareeCallback prompt;
 
         public UploadShareWorker(Path file, CreateUploadShareRequest options, PasswordCallback callback, Share.ShareeCallback prompt)
         {
             this.file = file;
-            this.options = options;
-            this.callback = callback;
-            this.prompt = prompt;
         }
 
         public override object run()

@@ -2,7 +2,6 @@
 // reachable here: a check finds no update, so handlers are never told of one. Periodic checks run
 // on a timer between register() and unregister().
 using System;
-using System.Collections.Generic;
 using System.Threading;
 
 namespace ch.cyberduck.core.updater
@@ -24,33 +23,21 @@ namespace ch.cyberduck.core.updater
 
             public string getVersion() => version;
         }
-
-        void check(bool background);
-
-        bool hasUpdatePrivileges();
-
-        void addHandler(Handler handler);
     }
 
     public class PeriodicUpdateChecker : UpdateChecker
     {
         private static readonly TimeSpan Interval = TimeSpan.FromDays(1);
 
-        private readonly Controller controller;
-        private readonly List<UpdateChecker.Handler> handlers = new List<UpdateChecker.Handler>();
         private Timer timer;
 
         public PeriodicUpdateChecker(Controller controller)
         {
-            this.controller = controller;
         }
 
+        /// <summary>No check finds an update, so no handler is ever told and none is kept.</summary>
         public void addHandler(UpdateChecker.Handler handler)
         {
-            lock (handlers)
-            {
-                handlers.Add(handler);
-            }
         }
 
         /// <summary>

@@ -27,7 +27,6 @@ namespace ch.cyberduck.core
     {
         protected readonly object sync = new object();
         private readonly List<CollectionListener> listeners = new List<CollectionListener>();
-        private volatile bool loaded;
 
         public void addListener(CollectionListener listener)
         {
@@ -100,7 +99,6 @@ namespace ch.cyberduck.core
 
         public virtual void collectionLoaded()
         {
-            loaded = true;
             foreach (var listener in Listeners())
             {
                 listener.collectionLoaded();

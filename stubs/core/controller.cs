@@ -33,7 +33,6 @@ namespace ch.cyberduck.core
         /// <summary>Runs the action on a worker thread; the task ends after its cleanup.</summary>
         Task background(BackgroundAction action);
 
-        void invoke(MainAction runnable, bool wait);
     }
 
     /// <summary>
@@ -177,8 +176,6 @@ namespace ch.cyberduck.core.threading
         object run();
 
         void cleanup(object result, BackgroundException failure);
-
-        string getActivity();
     }
 
     public abstract class AbstractBackgroundAction : BackgroundAction
@@ -194,17 +191,13 @@ namespace ch.cyberduck.core.threading
         public override string ToString() => getActivity();
     }
 
-    /// <summary>Runs a worker with the sessions of a pool.</summary>
+    /// <summary>Runs a worker.</summary>
     public class WorkerBackgroundAction : AbstractBackgroundAction
     {
-        protected readonly Controller controller;
-        protected readonly ch.cyberduck.core.pool.SessionPool pool;
         protected readonly ch.cyberduck.core.worker.Worker worker;
 
         public WorkerBackgroundAction(Controller controller, ch.cyberduck.core.pool.SessionPool pool, ch.cyberduck.core.worker.Worker worker)
         {
-            this.controller = controller;
-            this.pool = pool;
             this.worker = worker;
         }
 

@@ -250,8 +250,6 @@ namespace ch.cyberduck.core
         public string getPassword() => password;
         public void setPassword(string value) => password = value;
         public void setSaved(bool value) => saved = value;
-
-        public override string ToString() => $"Credentials{{user={username}}}";
     }
 
     /// <summary>A bookmark: where to connect, how, and the settings kept with it.</summary>

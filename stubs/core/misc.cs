@@ -1,5 +1,5 @@
-// Stand-in for smaller services of the core library (ch.cyberduck.core): links with a
-// description, help address, SSH terminal for a bookmark, character sets, the cache folder for
+// Stand-in for smaller services of the core library (ch.cyberduck.core): web links, the
+// help address, SSH terminal for a bookmark, character sets, the cache folder for
 // temporary files, the types the program only registers (password store, container service,
 // password strength, failure diagnostics), and the folder the program runs from
 // (ch.cyberduck.core.preferences).
@@ -11,25 +11,22 @@ using ch.cyberduck.core.preferences;
 
 namespace ch.cyberduck.core
 {
-    /// <summary>A web address with a description.</summary>
+    /// <summary>A web address (the description it is made with is not kept).</summary>
     public sealed class DescriptiveUrl
     {
         public static readonly DescriptiveUrl EMPTY = new DescriptiveUrl(null, null);
 
         private readonly string url;
-        private readonly string help;
 
         public DescriptiveUrl(string url, string help)
         {
             this.url = url;
-            this.help = help;
         }
 
         public string getUrl() => url;
         public bool equals(object o) => Equals(o);
         public override bool Equals(object obj) => obj is DescriptiveUrl other && other.url == url;
         public override int GetHashCode() => url?.GetHashCode() ?? 0;
-        public override string ToString() => url;
     }
 
     public interface ProviderHelpService

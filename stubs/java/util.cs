@@ -103,7 +103,6 @@ namespace java.util
         }
         public virtual Iterator iterator() => new SnapshotIterator(toArray(), o => remove(o));
         public System.Collections.IEnumerator GetEnumerator() => toArray().GetEnumerator();
-        public override string ToString() => "[" + string.Join(", ", toArray()) + "]";
     }
 
     public class ArrayList : AbstractCollection, List
@@ -182,7 +181,7 @@ namespace java.util
     }
 
     /// <summary>Map keeping insertion order (null keys allowed).</summary>
-    public class HashMap : Map, System.Collections.IEnumerable
+    public class HashMap : Map
     {
         private static readonly object NullKey = new object();
         private readonly Dictionary<object, object> values_ = new Dictionary<object, object>();
@@ -222,7 +221,6 @@ namespace java.util
             }
             return set;
         }
-        public System.Collections.IEnumerator GetEnumerator() => entrySet().toArray().GetEnumerator();
 
         private sealed class SimpleEntry : Map.Entry
         {

@@ -89,17 +89,13 @@ namespace ch.iterate.mountainduck.fs
         private volatile Filesystem.State state = Filesystem.State.closed;
         private Local mountpoint;
 
-        protected readonly Controller controller;
         protected readonly Host host;
         protected readonly FilesystemSessionPool pool;
-        protected readonly ConnectCallback callback;
 
         protected AbstractFilesystem(Controller controller, Host host, FilesystemSessionPool pool, ConnectCallback callback)
         {
-            this.controller = controller;
             this.host = host;
             this.pool = pool;
-            this.callback = callback;
         }
 
         public Host getHost() => host;
@@ -117,7 +113,6 @@ namespace ch.iterate.mountainduck.fs
 
         public Filesystem.State getMountStatus() => state;
 
-        /// <summary>Drivers mark the filesystem busy while transfers run and open again after.</summary>
         protected void setMountStatus(Filesystem.State status) => state = status;
 
         /// <summary>The filesystem answers for the features it has itself (the home folder).</summary>
@@ -375,15 +370,8 @@ namespace ch.iterate.mountainduck.fs
     /// <summary>The stand-in opens no remote sessions: the mount is the local folder, so there is nothing to close.</summary>
     public class DefaultFilesystemSessionPool : FilesystemSessionPool
     {
-        private readonly Controller controller;
-        private readonly Host host;
-        private readonly ConnectCallback callback;
-
         public DefaultFilesystemSessionPool(Controller controller, Host host, ConnectCallback callback)
         {
-            this.controller = controller;
-            this.host = host;
-            this.callback = callback;
         }
 
         public void shutdown()
@@ -544,8 +532,6 @@ namespace ch.iterate.mountainduck.fs
             this.fs = fs;
             this.proxy = proxy;
         }
-
-        public bool reveal(Local file) => reveal(file, true);
 
         public bool reveal(Local file, bool select)
         {

@@ -8,11 +8,6 @@ namespace ch.iterate.mountainduck.registration
 {
     public interface ShutdownTimer
     {
-        void register(License license);
-
-        java.time.Duration register(AbstractShutdownTimer.Callback callback);
-
-        void unregister();
     }
 
     public abstract class AbstractShutdownTimer : ShutdownTimer

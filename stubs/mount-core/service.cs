@@ -7,7 +7,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using ch.cyberduck.core;
-using ch.cyberduck.core.features;
 using ch.cyberduck.core.notification;
 using ch.cyberduck.core.preferences;
 using ch.iterate.mountainduck.fs;
@@ -16,8 +15,6 @@ namespace ch.iterate.mountainduck.service
 {
     public interface RevealService
     {
-        bool reveal(Local file);
-
         bool reveal(Local file, bool select);
     }
 
@@ -30,8 +27,6 @@ namespace ch.iterate.mountainduck.service
     /// <summary>Opens a folder in Explorer, or its parent with the item selected.</summary>
     public class ExplorerRevealService : RevealService
     {
-        public bool reveal(Local file) => reveal(file, true);
-
         public virtual bool reveal(Local file, bool select)
         {
             string path = file.getAbsolute();
@@ -66,8 +61,6 @@ namespace ch.iterate.mountainduck.service
     /// <summary>Never reveals.</summary>
     public class DisabledRevealService : RevealService
     {
-        public bool reveal(Local file) => false;
-
         public bool reveal(Local file, bool select) => false;
     }
 
@@ -90,12 +83,10 @@ namespace ch.iterate.mountainduck.service
 
     public interface DiskUsageService
     {
-        Quota.Space find(Local file);
     }
 
     public interface ThreadDumpService
     {
-        void dump();
     }
 
     /// <summary>Told the handle of the window a dialog should belong to.</summary>
@@ -120,7 +111,6 @@ namespace ch.iterate.mountainduck.service
         /// <summary>Asked to show a change made in the info window in the mounted folder.</summary>
         public interface Reload
         {
-            void reload(ch.cyberduck.core.Path file, Local local);
         }
 
         void open(Filesystem filesystem, java.util.List selected, Reload callback);

@@ -1,5 +1,6 @@
 // Stand-in for the core library's sync metadata store contract (ch.iterate.mountainduck.sync.metadata):
-// values per local file and key, kept by the program in NTFS alternate data streams.
+// the program keeps values per local file and key in NTFS alternate data streams; nothing here
+// calls the store, so the contract holds only the key.
 namespace ch.iterate.mountainduck.sync.metadata
 {
     public interface MetadataStorage
@@ -16,19 +17,5 @@ namespace ch.iterate.mountainduck.sync.metadata
 
             public override string ToString() => name;
         }
-
-        MetadataStorage open();
-
-        void close();
-
-        void destroy();
-
-        void delete(object file, Key key);
-
-        java.nio.ByteBuffer get(object file, Key key);
-
-        void set(object file, Key key, java.nio.ByteBuffer value);
-
-        java.util.Set list(Key key);
     }
 }

@@ -11,12 +11,10 @@ namespace ch.iterate.mountainduck.updater
     public class NotificationServiceUpdateHandler : UpdateChecker.Handler
     {
         private readonly NotificationService notification;
-        private readonly PeriodicUpdateChecker checker;
 
         public NotificationServiceUpdateHandler(NotificationService notification, PeriodicUpdateChecker checker)
         {
             this.notification = notification;
-            this.checker = checker;
         }
 
         public bool handle(UpdateChecker.Update item)
