@@ -15,7 +15,7 @@ namespace ch.iterate.mountainduck.nativity
     /// <summary>Keeps the mount folders an Explorer extension serves and the channel to it.</summary>
     public abstract class NativityService
     {
-        private readonly Dictionary<string, Filesystem> folders = new Dictionary<string, Filesystem>(System.StringComparer.OrdinalIgnoreCase);
+        private readonly HashSet<string> folders = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
 
         protected NativityService(NativityControl control)
         {
@@ -29,9 +29,7 @@ namespace ch.iterate.mountainduck.nativity
         {
             lock (folders)
             {
-                bool first = folders.Count == 0;
-                folders[fs.getMountpoint().getAbsolute()] = fs;
-                if (first)
+                if (folders.Add(fs.getMountpoint().getAbsolute()) && folders.Count == 1)
                 {
                     Control.connect();
                 }
@@ -46,29 +44,15 @@ namespace ch.iterate.mountainduck.nativity
             }
         }
 
-        /// <summary>The filesystem of the served folder that is or holds every one of the files, or null.</summary>
+        /// <summary>The mounted filesystem of the served folder that is or holds every one of the files, or null.</summary>
         protected Filesystem find(string[] files)
         {
+            Filesystem fs = files.Length > 0 ? FilesystemMountRegistry.get().lookup(LocalFactory.get(files[0])) : null;
             lock (folders)
             {
-                foreach (var entry in folders)
-                {
-                    if (files.Length > 0 && System.Array.TrueForAll(files, file => Relative(entry.Key, file) != null))
-                    {
-                        return entry.Value;
-                    }
-                }
+                return fs != null && folders.Contains(fs.getMountpoint().getAbsolute())
+                    && System.Array.TrueForAll(files, file => FilesystemMountRegistry.get().lookup(LocalFactory.get(file)) == fs) ? fs : null;
             }
-            return null;
-        }
-
-        /// <summary>The file's path below the folder ("" for the folder itself), or null when outside it.</summary>
-        protected static string Relative(string folder, string file)
-        {
-            string relative = System.IO.Path.GetRelativePath(folder, file);
-            return relative == "." ? string.Empty
-                : relative == ".." || relative.StartsWith(".." + System.IO.Path.DirectorySeparatorChar) || System.IO.Path.IsPathRooted(relative) ? null
-                : relative;
         }
     }
 
@@ -142,7 +126,7 @@ namespace ch.iterate.mountainduck.nativity
         /// <summary>The remote path of a local file in the filesystem's folder.</summary>
         private static Path Remote(Filesystem fs, string file)
         {
-            return fs.getComposer().compose(fs.getOperations().getWorkdir(), Relative(fs.getMountpoint().getAbsolute(), file),
+            return fs.getComposer().compose(fs.getOperations().getWorkdir(), System.IO.Path.GetRelativePath(fs.getMountpoint().getAbsolute(), file),
                 java.util.EnumSet.of(System.IO.Directory.Exists(file) ? AbstractPath.Type.directory : AbstractPath.Type.file));
         }
 
