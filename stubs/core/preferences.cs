@@ -210,12 +210,14 @@ namespace ch.cyberduck.core.preferences
             d["queue.upload.bandwidth.bytes"] = "-1";
 
             d["update.check"] = "true";
+            // The stand-in update and crash-report server in stubs/server.
+            d["update.feed"] = "http://localhost:8517/update";
+            d["website.crash"] = "http://localhost:8517/crash";
 
             // Web addresses of the vendor are not known to this stand-in.
             d["website.home"] = string.Empty;
             d["website.help"] = string.Empty;
             d["website.buy"] = string.Empty;
-            d["website.crash"] = string.Empty;
             d["website.quota"] = string.Empty;
             d["website.upgrade"] = string.Empty;
 
@@ -233,10 +235,12 @@ namespace ch.cyberduck.core.preferences
     /// <summary>Reads and writes key=value lines (backslash escapes for line breaks and backslashes).</summary>
     internal static class PropertiesFile
     {
-        public static Dictionary<string, string> Read(string file)
+        public static Dictionary<string, string> Read(string file) => Parse(System.IO.File.ReadAllLines(file));
+
+        public static Dictionary<string, string> Parse(IEnumerable<string> lines)
         {
             var result = new Dictionary<string, string>();
-            foreach (string raw in System.IO.File.ReadAllLines(file))
+            foreach (string raw in lines)
             {
                 string line = raw.TrimStart();
                 if (line.Length == 0 || line[0] == '#')
