@@ -165,7 +165,8 @@ namespace ch.cyberduck.core
                 new SchemeProtocol("dav", "WebDAV (HTTP)", Scheme.dav),
                 new SchemeProtocol("davs", "WebDAV (HTTPS)", Scheme.davs),
                 new SchemeProtocol("s3", "S3 (Amazon Simple Storage Service)", Scheme.s3),
-                new SchemeProtocol("smb", "SMB (Server Message Block)", Scheme.smb)
+                new SchemeProtocol("smb", "SMB (Server Message Block)", Scheme.smb),
+                new SchemeProtocol("sds", "Data Room (HTTPS)", Scheme.davs)
             });
         }
 

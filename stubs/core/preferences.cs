@@ -184,6 +184,7 @@ namespace ch.cyberduck.core.preferences
             d["factory.notification.class"] = "ch.iterate.mountainduck.windows.Services.DesktopNotificationService, " + name;
             d["factory.infoservice.class"] = "ch.iterate.mountainduck.windows.Services.ExplorerInfoService, " + name;
             d["factory.vaultservice.class"] = "ch.iterate.mountainduck.windows.Services.VaultController, " + name;
+            d["factory.uploadshareservice.class"] = "ch.iterate.mountainduck.windows.Services.UploadShareController, " + name;
 
             d["fs.connectmode"] = "online";
             d["fs.mount.driveletter"] = string.Empty;
@@ -210,9 +211,10 @@ namespace ch.cyberduck.core.preferences
             d["queue.upload.bandwidth.bytes"] = "-1";
 
             d["update.check"] = "true";
-            // The stand-in update and crash-report server in stubs/server.
+            // The stand-in update, crash-report and data-room server in stubs/server.
             d["update.feed"] = "http://localhost:8517/update";
             d["website.crash"] = "http://localhost:8517/crash";
+            d["sds.share.url"] = "http://localhost:8517/share";
 
             // Web addresses of the vendor are not known to this stand-in.
             d["website.home"] = string.Empty;

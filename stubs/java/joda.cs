@@ -18,6 +18,9 @@ namespace org.joda.time
             var local = new System.DateTime(value.Year, value.Month, value.Day, 0, 0, 0, System.DateTimeKind.Local) + time.Offset;
             return new DateTime(new System.DateTimeOffset(local));
         }
+
+        /// <summary>ISO 8601 with the zone offset, as 2026-12-15T00:00:00.000+01:00.</summary>
+        public override string ToString() => value.ToString("yyyy-MM-dd'T'HH:mm:ss.fffzzz", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public sealed class LocalTime

@@ -56,6 +56,7 @@ namespace java.lang
         public Integer(int value) { this.value = value; }
         public static Integer valueOf(int value) => new Integer(value);
         public int intValue() => value;
+        public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>Boxed long.</summary>
@@ -65,6 +66,7 @@ namespace java.lang
         public Long(long value) { this.value = value; }
         public static Long valueOf(long value) => new Long(value);
         public long longValue() => value;
+        public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>Boxed bool.</summary>
@@ -75,5 +77,7 @@ namespace java.lang
         public static readonly Boolean FALSE = new Boolean(false);
         public Boolean(bool value) { this.value = value; }
         public static Boolean valueOf(bool value) => value ? TRUE : FALSE;
+        public bool booleanValue() => value;
+        public override string ToString() => value ? "true" : "false";
     }
 }

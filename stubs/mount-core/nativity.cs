@@ -1,8 +1,8 @@
 // Stand-in for the core library's Explorer integration (ch.iterate.mountainduck.nativity): the
 // context menu and file icon services keep the mounted folders they serve (told by the
 // mount-registry listener) and the Windows control they talk through; the context menu offers
-// "Info" and "New Vault" for files in those folders and hands a chosen entry to the program's
-// services.
+// "Info" and "New Vault" for files in those folders, and "Create Upload Share" for a folder in a
+// data-room mount, and hands a chosen entry to the program's services.
 using System.Collections.Generic;
 using ch.cyberduck.core;
 using ch.iterate.mountainduck.core.Fs;
@@ -57,30 +57,35 @@ namespace ch.iterate.mountainduck.nativity
     }
 
     /// <summary>
-    /// The Explorer context menu: "Info" and "New Vault" for files in a served folder, each handed,
-    /// with the filesystem, the files' remote paths and the Explorer window, to the program's info
-    /// and vault services. The Explorer extension is a device: it would call getMenuItems and
+    /// The Explorer context menu: "Info" and "New Vault" for files in a served folder, and "Create
+    /// Upload Share" for a single folder in a data-room ("sds") mount, each handed, with the
+    /// filesystem, the files' remote paths and the Explorer window, to the program's info, vault
+    /// and upload-share services. The Explorer extension is a device: it would call getMenuItems and
     /// fireAction.
     /// </summary>
     public class ContextMenuService : NativityService
     {
         public const string Info = "Info";
         public const string NewVault = "New Vault";
+        public const string UploadShare = "Create Upload Share";
 
         private readonly InfoService info;
         private readonly VaultService vault;
+        private readonly UploadShareService uploadShare;
 
         public ContextMenuService(NativityControl control, Controller controller) : base(control)
         {
             info = InfoServiceFactory.get(controller);
             vault = VaultServiceFactory.get(controller);
+            uploadShare = UploadShareServiceFactory.get(controller);
         }
 
         /// <summary>The entries for the files selected in Explorer; none unless a served folder holds them all.</summary>
         public List<string> getMenuItems(string[] files)
         {
             List<string> items = new List<string>();
-            if (find(files) != null)
+            Filesystem fs = find(files);
+            if (fs != null)
             {
                 if (info != null)
                 {
@@ -89,6 +94,11 @@ namespace ch.iterate.mountainduck.nativity
                 if (vault != null)
                 {
                     items.Add(NewVault);
+                }
+                if (uploadShare != null && files.Length == 1 && System.IO.Directory.Exists(files[0])
+                    && fs.getHost().getProtocol().getIdentifier() == "sds")
+                {
+                    items.Add(UploadShare);
                 }
             }
             return items;
@@ -120,6 +130,11 @@ namespace ch.iterate.mountainduck.nativity
                 string folder = System.IO.Directory.Exists(files[0]) ? files[0] : System.IO.Path.GetDirectoryName(files[0]);
                 (vault as WindowAwareService)?.withWindow(java.lang.Long.valueOf(window));
                 vault.create(fs, Remote(fs, folder), new VaultReload(fs, LocalFactory.get(folder)));
+            }
+            else if (item == UploadShare && uploadShare != null)
+            {
+                (uploadShare as WindowAwareService)?.withWindow(java.lang.Long.valueOf(window));
+                uploadShare.create(fs, Remote(fs, files[0]));
             }
         }
 

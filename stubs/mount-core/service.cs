@@ -1,8 +1,8 @@
 // Stand-in for the core library's service contracts (ch.iterate.mountainduck.service) that the
 // program implements or calls: revealing a location in Explorer (always, by preference, never, or
 // for a clicked notification), the mount and reveal callback, disk usage, thread dumps, vaults,
-// the info window (both built from the class a setting names) and reloading a folder after a
-// change.
+// the info window and upload shares (each built from the class a setting names) and reloading a
+// folder after a change.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -122,11 +122,14 @@ namespace ch.iterate.mountainduck.service
     /// </summary>
     public static class InfoServiceFactory
     {
-        public static InfoService get(Controller controller)
+        public static InfoService get(Controller controller) => (InfoService)Create("factory.infoservice.class", controller);
+
+        /// <summary>The class named by the setting, built for the controller; null when none loads.</summary>
+        internal static object Create(string setting, Controller controller)
         {
-            string name = PreferencesFactory.get().getProperty("factory.infoservice.class");
+            string name = PreferencesFactory.get().getProperty(setting);
             Type type = string.IsNullOrEmpty(name) ? null : Type.GetType(name);
-            return type != null ? (InfoService)Activator.CreateInstance(type, controller) : null;
+            return type != null ? Activator.CreateInstance(type, controller) : null;
         }
     }
 
@@ -136,12 +139,22 @@ namespace ch.iterate.mountainduck.service
     /// </summary>
     public static class VaultServiceFactory
     {
-        public static VaultService get(Controller controller)
-        {
-            string name = PreferencesFactory.get().getProperty("factory.vaultservice.class");
-            Type type = string.IsNullOrEmpty(name) ? null : Type.GetType(name);
-            return type != null ? (VaultService)Activator.CreateInstance(type, controller) : null;
-        }
+        public static VaultService get(Controller controller) => (VaultService)InfoServiceFactory.Create("factory.vaultservice.class", controller);
+    }
+
+    /// <summary>Opens the dialog that creates an upload share for a folder on a data-room mount.</summary>
+    public interface UploadShareService
+    {
+        void create(Filesystem fs, ch.cyberduck.core.Path folder);
+    }
+
+    /// <summary>
+    /// Builds, for a controller, the class named by the "factory.uploadshareservice.class" setting
+    /// (the program's upload-share dialog); null when the setting names no class that loads.
+    /// </summary>
+    public static class UploadShareServiceFactory
+    {
+        public static UploadShareService get(Controller controller) => (UploadShareService)InfoServiceFactory.Create("factory.uploadshareservice.class", controller);
     }
 
     /// <summary>

@@ -1,9 +1,12 @@
-// Stand-in for the maker's update and crash-report server, on this machine at the port the stand-in
-// settings name (update.feed, website.crash). Start: dotnet run --project stubs/server -- FOLDER.
-// GET /update answers FOLDER/update.properties (revision=..., version=...); POST /crash saves the
-// form field crashlog as a new file in FOLDER.
+// Stand-in for the maker's update and crash-report server and for a data room, on this machine at
+// the port the stand-in settings name (update.feed, website.crash, sds.share.url). Start:
+// dotnet run --project stubs/server -- FOLDER. GET /update answers FOLDER/update.properties
+// (revision=..., version=...); POST /crash saves the form field crashlog as a new file in FOLDER.
+// POST /share saves the form's fields (path and the share's options) as key=value lines in a new
+// file in FOLDER and answers the share's link; GET /share/ID answers that file's text.
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -32,6 +35,24 @@ app.MapPost("/crash", async (HttpRequest request) =>
     }
     await File.WriteAllTextAsync(Path.Combine(folder, $"crash-{DateTime.Now.Ticks}.txt"), crashlog);
     return Results.Ok();
+});
+
+app.MapPost("/share", async (HttpRequest request) =>
+{
+    IFormCollection form = request.HasFormContentType ? await request.ReadFormAsync() : null;
+    if (form == null || !form.ContainsKey("path"))
+    {
+        return Results.BadRequest();
+    }
+    long id = DateTime.Now.Ticks;
+    await File.WriteAllLinesAsync(Path.Combine(folder, $"share-{id}.properties"), form.Select(field => $"{field.Key}={field.Value}"));
+    return Results.Text($"{request.Scheme}://{request.Host}/share/{id}");
+});
+
+app.MapGet("/share/{id:long}", (long id) =>
+{
+    string share = Path.Combine(folder, $"share-{id}.properties");
+    return File.Exists(share) ? Results.Text(File.ReadAllText(share)) : Results.NotFound();
 });
 
 app.Run();
