@@ -16,11 +16,7 @@ Directory.CreateDirectory(folder);
 WebApplication app = WebApplication.Create();
 app.Urls.Add("http://localhost:8517");
 
-app.MapGet("/update", () =>
-{
-    string feed = Path.Combine(folder, "update.properties");
-    return File.Exists(feed) ? Results.Text(File.ReadAllText(feed)) : Results.NotFound();
-});
+app.MapGet("/update", () => FileText("update.properties"));
 
 app.MapPost("/crash", async (HttpRequest request) =>
 {
@@ -45,14 +41,19 @@ app.MapPost("/share", async (HttpRequest request) =>
         return Results.BadRequest();
     }
     long id = DateTime.Now.Ticks;
-    await File.WriteAllLinesAsync(Path.Combine(folder, $"share-{id}.properties"), form.Select(field => $"{field.Key}={field.Value}"));
+    await File.WriteAllLinesAsync(Path.Combine(folder, ShareFile(id)), form.Select(field => $"{field.Key}={field.Value}"));
     return Results.Text($"{request.Scheme}://{request.Host}/share/{id}");
 });
 
-app.MapGet("/share/{id:long}", (long id) =>
-{
-    string share = Path.Combine(folder, $"share-{id}.properties");
-    return File.Exists(share) ? Results.Text(File.ReadAllText(share)) : Results.NotFound();
-});
+app.MapGet("/share/{id:long}", (long id) => FileText(ShareFile(id)));
 
 app.Run();
+
+// The text of a file in FOLDER, or 404 when there is none.
+IResult FileText(string name)
+{
+    string file = Path.Combine(folder, name);
+    return File.Exists(file) ? Results.Text(File.ReadAllText(file)) : Results.NotFound();
+}
+
+static string ShareFile(long id) => $"share-{id}.properties";
