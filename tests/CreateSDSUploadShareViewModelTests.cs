@@ -77,7 +77,8 @@ namespace ch.iterate.mountainduck.windows.Tests
 
             model.MailSend = false;
 
-            Assert.Equal(string.Empty, model.MailSubject + model.MailRecipients + model.MailBody + model.SMSRecipients);
+            Assert.Equal(string.Empty, model.MailSubject + model.MailRecipients + model.MailBody);
+            Assert.Equal("+41 00 000 00 00", model.SMSRecipients);
         }
 
         [Fact]

@@ -340,6 +340,12 @@ namespace ch.iterate.mountainduck.windows.Controller
 
                 yield return item;
             }
+
+            // Groups whose label no bookmark listed here carries any more are dropped.
+            foreach (var stale in groupCache)
+            {
+                hostGroups.Remove(stale);
+            }
         }
 
         private HostGroupViewModel GetOrCreateHostGroup(string key)

@@ -481,6 +481,7 @@ namespace ch.iterate.mountainduck.windows.Controller {
                 Backing.removeListener(FilesystemSessionRegistryListener);
                 Backing.removeListener(this);
                 CBFSFilesystem.Ejected -= DriveEjected;
+                driveService.DriveRemoved -= DriveService_DriveRemoved;
                 foreach (Filesystem filesystem in Backing.values()) {
                     // This blocks for each filesystem in turn and keeps bookmarks, because delete
                     // is false.

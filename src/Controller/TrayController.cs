@@ -141,6 +141,8 @@ namespace ch.iterate.mountainduck.windows.Controller
 
         protected override void OnDispose(bool disposing)
         {
+            timer.Dispose();
+            platformColorProvider.PlatformColorChanged -= PlatformColorProvider_PlatformColorChanged;
             TaskbarIcon.Dispose();
         }
 
@@ -187,16 +189,16 @@ namespace ch.iterate.mountainduck.windows.Controller
                 if (!localState.Equals(syncAnimationState))
                     return;
                 syncAnimationState = newState;
+                // Shows the frame from before the advance, so the first tick after starting shows
+                // frame 0. Under the lock, so a stop right after this tick keeps its icon.
+                currentIcon = icons[localState.Angle];
+                UpdateTaskbarIcon();
             }
             finally
             {
                 if (lockTaken)
                     Monitor.Exit(syncLock);
             }
-            // Shows the frame from before the advance, so the first tick after starting shows
-            // frame 0.
-            currentIcon = icons[localState.Angle];
-            UpdateTaskbarIcon();
         }
 
         private void PlatformColorProvider_PlatformColorChanged(object sender, EventArgs e)

@@ -223,11 +223,15 @@ namespace ch.iterate.mountainduck.windows.Services
             }
 
             this.explorerWindows.Clear();
-            foreach (CancellationTokenSource cancel in this.sessionCache.Values)
+            // unmounted removes from sessionCache on the registry thread.
+            lock (syncLock)
             {
-                cancel.Cancel();
+                foreach (CancellationTokenSource cancel in this.sessionCache.Values)
+                {
+                    cancel.Cancel();
+                }
+                this.sessionCache.Clear();
             }
-            this.sessionCache.Clear();
         }
 
         /// <summary>
@@ -302,15 +306,18 @@ namespace ch.iterate.mountainduck.windows.Services
                 return;
             }
             // -1 means the monitor was destroyed by its session's cancellation. unmounted has then
-            // already removed it from the maps.
+            // already removed it from the maps, as it may have before that cancellation has run.
             if (refCount.Release() == 0)
             {
                 lock (syncLock)
                 {
-                    var key = this.revMonitors[refCount];
-                    this.revMonitors.Remove(refCount);
-                    this.monitors.Remove(key);
+                    if (this.revMonitors.Remove(refCount, out var key))
+                    {
+                        this.monitors.Remove(key);
+                    }
                 }
+                // Releases its registration on the session token, which would keep it alive.
+                ((IDisposable)refCount).Dispose();
             }
             monitor.SetTarget(null);
         }
@@ -428,7 +435,9 @@ namespace ch.iterate.mountainduck.windows.Services
                 // Linked to the session token, so an unmount also cancels a pending reload.
                 CancellationTokenSource newToken = CancellationTokenSource.CreateLinkedTokenSource(cancelToken);
                 // Cancel previous outstanding reloads
-                Interlocked.Exchange(ref this.reloadCancelToken, newToken).Cancel();
+                CancellationTokenSource previous = Interlocked.Exchange(ref this.reloadCancelToken, newToken);
+                previous.Cancel();
+                previous.Dispose();
                 // Queue work item in ThreadPool
                 Task.Run(this.ReloadImpl, newToken.Token).ContinueWith(this.ReloadContinuation);
             }
@@ -668,11 +677,11 @@ namespace ch.iterate.mountainduck.windows.Services
             ((TaskCompletionSource<IDispatcher>)result).SetResult(dispatcher);
             result = null;
             // Marks exceptions as handled, so one failing callback does not end the shell thread.
-            dispatcher.UnhandledExceptionFilter += (s, e) =>
+            dispatcher.UnhandledException += (s, e) =>
             {
                 Log.error("Catched unhandled exception", e.Exception);
                 // Log the error then mark as handled so the loop keeps running
-                e.RequestCatch = true;
+                e.Handled = true;
             };
             // Main event loop
             IDispatcher.Run();

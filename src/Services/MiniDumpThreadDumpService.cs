@@ -55,9 +55,12 @@ namespace ch.iterate.mountainduck.windows.Services
                     using (FileStream fs = new(path, FileMode.Create))
                     {
                         // Dumps this process using its own handle and id.
-                        PInvoke.MiniDumpWriteDump(proc.SafeHandle, unchecked((uint)proc.Id), fs.SafeFileHandle,
+                        if (!PInvoke.MiniDumpWriteDump(proc.SafeHandle, unchecked((uint)proc.Id), fs.SafeFileHandle,
                             MINIDUMP_TYPE.MiniDumpNormal, exceptionInfo,
-                            default, default);
+                            default, default))
+                        {
+                            throw new System.ComponentModel.Win32Exception();
+                        }
                         fs.Flush();
                     }
                 }

@@ -19,6 +19,7 @@ namespace Windows.Win32.Foundation
     public readonly record struct BOOL(int Value)
     {
         public static implicit operator BOOL(bool value) => new(value ? 1 : 0);
+        public static implicit operator bool(BOOL value) => value.Value != 0;
     }
 
     public readonly record struct HRESULT(int Value)

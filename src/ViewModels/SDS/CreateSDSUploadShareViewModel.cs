@@ -245,14 +245,14 @@ namespace ch.iterate.mountainduck.windows.ViewModels.SDS
                 {
                     Model.MailSend = value;
 
-                    // Switching mail off also clears the SMS recipients, not only the mail fields.
-                    // NotifyAll is used because several bound properties change at once.
+                    // Switching mail off clears the mail fields. The SMS recipients stay, because SMS
+                    // depends on the password alone. NotifyAll is used because several bound
+                    // properties change at once.
                     if (!value)
                     {
                         Model.MailSubject = string.Empty;
                         Model.MailRecipients = string.Empty;
                         Model.MailBody = string.Empty;
-                        Model.SMSRecipients = string.Empty;
                     }
 
                     NotifyAll();
@@ -429,8 +429,8 @@ namespace ch.iterate.mountainduck.windows.ViewModels.SDS
                 if (Model.MailSend)
                 {
                     // Mail recipients may be separated by spaces, semicolons or commas and are
-                    // rejoined with ';'. For example, "a,b c" becomes "a;b;c".
-                    options.setMailRecipients(string.Join(";", Model.MailRecipients.Split(new[] { ' ', ';', ',' })));
+                    // rejoined with ';'. For example, "a,b c" becomes "a;b;c" and "a, b" becomes "a;b".
+                    options.setMailRecipients(string.Join(";", Model.MailRecipients.Split(new[] { ' ', ';', ',' }, StringSplitOptions.RemoveEmptyEntries)));
                     options.setMailSubject(Model.MailSubject);
                     options.setMailBody(Model.MailBody);
                 }
