@@ -180,8 +180,7 @@ namespace ch.iterate.mountainduck.windows.Controller
             // Refreshes the host's entry and every label group it belongs to. Only groups created
             // by an earlier menu build are found.
             BookmarkViewModels.Find(host)?.Changed();
-            var s = JavaSet<string>.Select(host.getLabels());
-            foreach (var label in s)
+            foreach (var label in JavaSet<string>.Select(host.getLabels()))
             {
                 // An empty label means ungrouped, and no group view model exists for it.
                 if (string.IsNullOrEmpty(label)) continue;
@@ -304,11 +303,11 @@ namespace ch.iterate.mountainduck.windows.Controller
             list.Remove(string.Empty);
 
             // Group view models live in hostGroups across rebuilds and are reused, not recreated.
-            var groupCache = new HashSet<string>(hostGroups.Keys);
+            var staleLabels = new HashSet<string>(hostGroups.Keys);
             foreach (var group in list)
             {
                 var groupViewModel = GetOrCreateHostGroup(group.Key);
-                groupCache.Remove(group.Key);
+                staleLabels.Remove(group.Key);
                 // The reused group's Hosts is cleared before refilling, otherwise each rebuild
                 // would append the same hosts again.
                 groupViewModel.Hosts.Clear();
@@ -342,7 +341,7 @@ namespace ch.iterate.mountainduck.windows.Controller
             }
 
             // Groups whose label no bookmark listed here carries any more are dropped.
-            foreach (var stale in groupCache)
+            foreach (var stale in staleLabels)
             {
                 hostGroups.Remove(stale);
             }

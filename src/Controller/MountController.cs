@@ -27,16 +27,16 @@ using ch.iterate.mountainduck.windows.Services;
 using ch.iterate.mountainduck.windows.Views;
 using ch.iterate.mountainduck.service;
 using MountainDuck.Core.Events;
-using IAction = ch.iterate.mountainduck.fs.FilesystemUnmountBackgroundAction.Callback;
-using IEnd = ch.iterate.mountainduck.fs.FilesystemMountRegistry.Listener;
+using UnmountCallback = ch.iterate.mountainduck.fs.FilesystemUnmountBackgroundAction.Callback;
+using MountRegistryListener = ch.iterate.mountainduck.fs.FilesystemMountRegistry.Listener;
 
 namespace ch.iterate.mountainduck.windows.Controller {
-    public class MountController : AppController, ConnectCallback, IMountService, IEnd {
+    public class MountController : AppController, ConnectCallback, IMountService, MountRegistryListener {
         public class PromptConnectCallback : ConnectCallback {
             private ConnectCallback _proxy;
 
             private IDialogService _dialogService;
-            private int input;
+            private int _prompting;
 
             public PromptConnectCallback(ConnectCallback proxy, IDialogService dialogService) {
                 _proxy = proxy;
@@ -47,17 +47,16 @@ namespace ch.iterate.mountainduck.windows.Controller {
                 // Hosts that are not in the mount registry are ignored. No prompt is shown and the
                 // proxy is not called.
                 if (FilesystemMountRegistry.get().get(h) != null) {
-                    if (Interlocked.Exchange(ref input, 1) != 0) {
+                    if (Interlocked.Exchange(ref _prompting, 1) != 0) {
                         return;
                     }
 
                     string text = BookmarkNameProvider.toString(h);
-                    IDialogService iDialogService = _dialogService;
                     IntPtr parent = default(IntPtr);
 
                     // Only the result value 0 forwards the disconnect. Any other result, including
                     // Cancel, leaves the mount in place.
-                    if (iDialogService.Show(parent, true, text, (TaskDialogIcon?)TaskDialogIcon.Warning,
+                    if (_dialogService.Show(parent, true, text, TaskDialogIcon.Warning,
                             string.Format(LocalizableStrings.DisconnectFromP1, text),
                             LocalizableStrings.TheConnectionWillBeClosed,
                             null, false, Windows.Win32.UI.Controls.TASKDIALOG_COMMON_BUTTON_FLAGS.TDCBF_CANCEL_BUTTON, null, null,
@@ -67,7 +66,7 @@ namespace ch.iterate.mountainduck.windows.Controller {
                         _proxy.disconnect(h);
                     }
 
-                    input = 0;
+                    _prompting = 0;
                 }
             }
 
@@ -97,7 +96,7 @@ namespace ch.iterate.mountainduck.windows.Controller {
             private class AsyncFilesystemUnmountBackgroundAction : FilesystemUnmountBackgroundAction {
                 private TaskCompletionSource<bool> _tcs;
 
-                public AsyncFilesystemUnmountBackgroundAction(ch.cyberduck.core.Controller controller, Filesystem fs, IAction callback,
+                public AsyncFilesystemUnmountBackgroundAction(ch.cyberduck.core.Controller controller, Filesystem fs, UnmountCallback callback,
                     TaskCompletionSource<bool> tcs)
                     : base(controller, fs, callback) {
                     _tcs = tcs;
@@ -117,7 +116,7 @@ namespace ch.iterate.mountainduck.windows.Controller {
                 }
             }
 
-            private class DisabledFilesystemUnmountBackgroundActionCallback : IAction {
+            private class DisabledFilesystemUnmountBackgroundActionCallback : UnmountCallback {
                 private TaskCompletionSource<bool> _tcs;
 
                 public DisabledFilesystemUnmountBackgroundActionCallback(TaskCompletionSource<bool> tcs) {
@@ -132,7 +131,7 @@ namespace ch.iterate.mountainduck.windows.Controller {
                 }
             }
 
-            private class UnpairUnmountBackgroundActionCallback : IAction {
+            private class UnpairUnmountBackgroundActionCallback : UnmountCallback {
                 private AsyncConnectCallback _callback;
 
                 public UnpairUnmountBackgroundActionCallback(AsyncConnectCallback callback) {
@@ -169,12 +168,12 @@ namespace ch.iterate.mountainduck.windows.Controller {
             }
 
             public AsyncConnectCallback(ConnectCallback connectCallback, ch.cyberduck.core.Controller controller,
-                IDialogService dialogService, IMountIconService IconProvider, IDriveService driveService,
+                IDialogService dialogService, IMountIconService iconProvider, IDriveService driveService,
                 AlertCallback alertCallback, ICbfsAccessCheckFactory cbfsAccessCheckFactory) {
                 _proxy = connectCallback;
                 _controller = controller;
                 _dialogService = dialogService;
-                _iconProvider = IconProvider;
+                _iconProvider = iconProvider;
                 _driveService = driveService;
                 _alertCallback = alertCallback;
                 _accessCheckFactory = cbfsAccessCheckFactory;
@@ -185,7 +184,7 @@ namespace ch.iterate.mountainduck.windows.Controller {
 
             [SuppressMessage("ReSharper", "CommentTypo")]
             public void Disconnect(Filesystem fs, bool delete) {
-                IAction callback;
+                UnmountCallback callback;
                 if (!delete) {
                     callback = new DisabledFilesystemUnmountBackgroundActionCallback(_tcs);
                 } else {
@@ -236,7 +235,7 @@ namespace ch.iterate.mountainduck.windows.Controller {
                 // receives the mode.
                 switch (connectMode.ordinal()) {
                     case 2: {
-                        CloudFilesFilesystem volumeListener = new CloudFilesFilesystem(_controller,
+                        CloudFilesFilesystem filesystem = new CloudFilesFilesystem(_controller,
                             host,
                             sessionPool,
                             App.GetInstance<BackgroundStatusListener>(),
@@ -246,16 +245,16 @@ namespace ch.iterate.mountainduck.windows.Controller {
                         try {
                             _controller.background(
                                 new AsyncFilesystemMountBackgroundAction(
-                                    _controller, volumeListener, new FilesystemDelegatingRevealService(
-                                        volumeListener, reveal), _tcs));
+                                    _controller, filesystem, new FilesystemDelegatingRevealService(
+                                        filesystem, reveal), _tcs));
                         } catch (BackgroundException ex) {
-                            _alertCallback.alert(volumeListener.getHost(), ex);
+                            _alertCallback.alert(filesystem.getHost(), ex);
                             _tcs.TrySetException(ex);
                         }
                     }
                         break;
                     default: {
-                        CBFSFilesystem volumeListener = new CBFSFilesystem(_controller,
+                        CBFSFilesystem filesystem = new CBFSFilesystem(_controller,
                             host,
                             sessionPool,
                             connectMode,
@@ -266,10 +265,10 @@ namespace ch.iterate.mountainduck.windows.Controller {
                         try {
                             _controller.background(
                                 new AsyncFilesystemMountBackgroundAction(
-                                    _controller, volumeListener, new FilesystemDelegatingRevealService(
-                                        volumeListener, reveal), _tcs));
+                                    _controller, filesystem, new FilesystemDelegatingRevealService(
+                                        filesystem, reveal), _tcs));
                         } catch (BackgroundException ex) {
-                            _alertCallback.alert(volumeListener.getHost(), ex);
+                            _alertCallback.alert(filesystem.getHost(), ex);
                             _tcs.TrySetException(ex);
                         }
                     }
@@ -466,11 +465,11 @@ namespace ch.iterate.mountainduck.windows.Controller {
             return success;
         }
 
-        void IEnd.mounted(Filesystem fs) {
+        void MountRegistryListener.mounted(Filesystem fs) {
             Mounted?.Invoke(this, fs.getHost());
         }
 
-        void IEnd.unmounted(Filesystem fs) {
+        void MountRegistryListener.unmounted(Filesystem fs) {
             Unmounted?.Invoke(this, fs.getHost());
         }
 
