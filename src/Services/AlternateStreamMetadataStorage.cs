@@ -206,10 +206,9 @@ public class AlternateStreamMetadataStorage : MetadataStorage
             pResources.Memory.Span[0] = PCWSTR.DangerousFromString(streamInfo.FullPath);
             pResources.Memory.Span[1] = PCWSTR.DangerousFromString(streamInfo.FilePath);
 
-            var pSessionHandle = sessionHandle;
             // Rented memory can be longer than requested, so exactly two entries are passed.
             var pnResources = pResources.Memory[..2];
-            res = PInvoke.RmRegisterResources(pSessionHandle, pnResources.Span, default, default); ;
+            res = PInvoke.RmRegisterResources(sessionHandle, pnResources.Span, default, default);
             if (res != WIN32_ERROR.NO_ERROR)
             {
                 resultText.WriteLine($"Failure registering RestartManager resources: {res:X8}");
@@ -218,10 +217,9 @@ public class AlternateStreamMetadataStorage : MetadataStorage
 
             Span<RM_PROCESS_INFO> processInfo = default;
 
-            var pSessionHandle1 = sessionHandle;
             // The first call uses an empty buffer. NO_ERROR then means no process holds the
             // resources, and ERROR_MORE_DATA reports the size needed.
-            res = PInvoke.RmGetList(pSessionHandle1, out uint nProcInfoNeeded, out uint nProcInfo, processInfo, out uint rebootReasons);
+            res = PInvoke.RmGetList(sessionHandle, out uint nProcInfoNeeded, out uint nProcInfo, processInfo, out uint rebootReasons);
             if (res == WIN32_ERROR.NO_ERROR)
             {
                 resultText.WriteLine("No locks found.");
@@ -237,8 +235,7 @@ public class AlternateStreamMetadataStorage : MetadataStorage
             using var memoryOwner = MemoryPool<RM_PROCESS_INFO>.Shared.Rent((int)nProcInfoNeeded);
             nProcInfo = nProcInfoNeeded;
 
-            var pSessionHandle2 = sessionHandle;
-            res = PInvoke.RmGetList(pSessionHandle2, out nProcInfoNeeded, out nProcInfo, memoryOwner.Memory.Span, out rebootReasons);
+            res = PInvoke.RmGetList(sessionHandle, out nProcInfoNeeded, out nProcInfo, memoryOwner.Memory.Span, out rebootReasons);
             if (res != WIN32_ERROR.NO_ERROR)
             {
                 resultText.WriteLine($"Failure getting list: {res:X8}");

@@ -201,14 +201,14 @@ public class CbfsSupport : ICbfsSupport
         HWND hWnd;
         // The MSI UI level is process-wide. The previous level is restored even when the install
         // fails.
-        INSTALLUILEVEL ourLevel = PInvoke.MsiSetInternalUI(INSTALLUILEVEL.INSTALLUILEVEL_NONE | INSTALLUILEVEL.INSTALLUILEVEL_SOURCERESONLY, &hWnd);
+        INSTALLUILEVEL previousLevel = PInvoke.MsiSetInternalUI(INSTALLUILEVEL.INSTALLUILEVEL_NONE | INSTALLUILEVEL.INSTALLUILEVEL_SOURCERESONLY, &hWnd);
         try
         {
             return Setup();
         }
         finally
         {
-            PInvoke.MsiSetInternalUI(ourLevel, &hWnd);
+            PInvoke.MsiSetInternalUI(previousLevel, &hWnd);
         }
     }
 

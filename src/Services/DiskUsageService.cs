@@ -15,11 +15,11 @@ public class DiskUsageService : ch.iterate.mountainduck.service.DiskUsageService
         try
         {
             // DriveInfo resolves the drive from the path root.
-            var dl = new DriveInfo(l.getAbsolute());
+            var drive = new DriveInfo(l.getAbsolute());
             // Available free space respects per-user quotas, so the used figure can include space
             // that this user is denied.
-            long free = dl.AvailableFreeSpace;
-            return new Quota.Space(new java.lang.Long(dl.TotalSize - free), new java.lang.Long(free));
+            long free = drive.AvailableFreeSpace;
+            return new Quota.Space(new java.lang.Long(drive.TotalSize - free), new java.lang.Long(free));
         }
         catch (Exception e)
         {

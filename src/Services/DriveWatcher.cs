@@ -64,8 +64,7 @@ namespace ch.iterate.mountainduck.windows.Services
         {
             letter = char.ToUpper(letter);
             // A-Z
-            int tmp = (letter - 65);
-            int mask = (1 << tmp);
+            int mask = (1 << (letter - 'A'));
             // The lock keeps concurrent Filter calls from losing each other's bits in the
             // read-modify-write.
             lock (sync)
@@ -86,8 +85,7 @@ namespace ch.iterate.mountainduck.windows.Services
         {
             letter = char.ToUpper(letter);
             // A-Z
-            int tmp = (letter - 65);
-            int mask = (1 << tmp);
+            int mask = (1 << (letter - 'A'));
             // This read takes no lock. An int read is atomic, so it sees either the mask before or
             // after a concurrent Filter call.
             return (filterMask & mask) != 0;
@@ -110,14 +108,14 @@ namespace ch.iterate.mountainduck.windows.Services
 
             private readonly DriveWatcher watcher;
 
-            private static readonly CreateParams WPF_FS_DriveNotifyWatcher = new();
+            private static readonly CreateParams HiddenWindowParams = new();
 
             public unsafe DeviceChangeSink(DriveWatcher watcher)
             {
                 this.watcher = watcher;
                 // The handle must exist before RegisterDeviceNotification, because it names this
                 // window as the recipient.
-                CreateHandle(WPF_FS_DriveNotifyWatcher);
+                CreateHandle(HiddenWindowParams);
                 
                 DEV_BROADCAST_VOLUME devBroadcastVolume = new()
                 {
@@ -167,7 +165,7 @@ namespace ch.iterate.mountainduck.windows.Services
                     Log.warn($"Device Changed Drive Letter Mask: {mask:X}");
                 }
 
-                return n != -1 ? (char)(65 + n) : '\0';
+                return n != -1 ? (char)('A' + n) : '\0';
             }
 
             private bool disposedValue;

@@ -22,9 +22,9 @@ namespace ch.iterate.mountainduck.windows.Services
 
         private IntPtr? windowParent;
 
-        public ExplorerInfoService(ch.cyberduck.core.Controller c)
+        public ExplorerInfoService(ch.cyberduck.core.Controller controller)
         {
-            this.controller = c;
+            this.controller = controller;
         }
 
         public void open(Filesystem filesystem, java.util.List selected, InfoService.Reload callback)

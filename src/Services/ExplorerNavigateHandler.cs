@@ -14,7 +14,6 @@ using System.Reactive.Concurrency;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using IDispatcher = System.Windows.Threading.Dispatcher;
 
 namespace ch.iterate.mountainduck.windows.Services
 {
@@ -25,7 +24,7 @@ namespace ch.iterate.mountainduck.windows.Services
         private readonly FilesystemMountRegistry registry;
         private readonly CancellationTokenSource cancelToken = new();
         private readonly DispatcherScheduler scheduler;
-        private readonly IDispatcher shellDispatcher;
+        private readonly Dispatcher shellDispatcher;
         private readonly SynchronizationContext shellSync;
         private readonly Thread shellThread;
         private readonly object syncLock = new();
@@ -71,7 +70,7 @@ namespace ch.iterate.mountainduck.windows.Services
             // Shell window events are COM callbacks that need an STA thread with a running message
             // loop.
             this.shellThread.SetApartmentState(ApartmentState.STA);
-            TaskCompletionSource<IDispatcher> tcs = new();
+            TaskCompletionSource<Dispatcher> tcs = new();
             this.shellThread.Start(tcs);
             // Blocks until ThreadRun has created the dispatcher, which must belong to the shell
             // thread.
@@ -163,16 +162,16 @@ namespace ch.iterate.mountainduck.windows.Services
 
                     // Keys are collected first, because removing from a dictionary while
                     // enumerating it throws.
-                    List<((Filesystem fs, string path) tuple, RefCountMonitor monitor)> l = [];
+                    List<((Filesystem fs, string path) tuple, RefCountMonitor monitor)> stale = [];
                     foreach (KeyValuePair<(Filesystem fs, string path), RefCountMonitor> kvp in monitors)
                     {
                         if (kvp.Key.fs == f)
                         {
-                            l.Add((kvp.Key, kvp.Value));
+                            stale.Add((kvp.Key, kvp.Value));
                         }
                     }
 
-                    foreach ((var tuple, var monitor) in l)
+                    foreach ((var tuple, var monitor) in stale)
                     {
                         monitors.Remove(tuple);
                         revMonitors.Remove(monitor);
@@ -191,14 +190,14 @@ namespace ch.iterate.mountainduck.windows.Services
             }
         }
 
-        void DShellWindowsEvents.WindowRegistered(int a)
+        void DShellWindowsEvents.WindowRegistered(int lCookie)
         {
             // The window id is ignored. Any registration or revocation triggers a full resync on
             // the shell thread.
             this.shellSync.Post(this.Sync, null);
         }
 
-        void DShellWindowsEvents.WindowRevoked(int a)
+        void DShellWindowsEvents.WindowRevoked(int lCookie)
         {
             this.shellSync.Post(this.Sync, null);
         }
@@ -268,9 +267,9 @@ namespace ch.iterate.mountainduck.windows.Services
                 {
                     // The remote directory is the local folder's path relative to the mountpoint,
                     // composed onto the filesystem's working directory.
-                    string r = CloudFilesPathResolver.GetRemoteRelativePath(fs.getMountpoint().getAbsolute(), localPath);
+                    string relativePath = CloudFilesPathResolver.GetRemoteRelativePath(fs.getMountpoint().getAbsolute(), localPath);
                     ch.cyberduck.core.Path target = fs.getComposer().compose(fs.getOperations().getWorkdir(),
-                        r,
+                        relativePath,
                         java.util.EnumSet.of(ch.cyberduck.core.AbstractPath.Type.directory)
                     );
 
@@ -297,27 +296,27 @@ namespace ch.iterate.mountainduck.windows.Services
         /// </summary>
         private void ReturnMonitor(WeakReference<RefCountMonitor> monitor)
         {
-            if (!monitor.TryGetTarget(out RefCountMonitor refCount))
+            if (!monitor.TryGetTarget(out RefCountMonitor target))
             {
                 return;
             }
-            if (refCount == null)
+            if (target == null)
             {
                 return;
             }
             // -1 means the monitor was destroyed by its session's cancellation. unmounted has then
             // already removed it from the maps, as it may have before that cancellation has run.
-            if (refCount.Release() == 0)
+            if (target.Release() == 0)
             {
                 lock (syncLock)
                 {
-                    if (this.revMonitors.Remove(refCount, out var key))
+                    if (this.revMonitors.Remove(target, out var key))
                     {
                         this.monitors.Remove(key);
                     }
                 }
                 // Releases its registration on the session token, which would keep it alive.
-                ((IDisposable)refCount).Dispose();
+                ((IDisposable)target).Dispose();
             }
             monitor.SetTarget(null);
         }
@@ -673,8 +672,8 @@ namespace ch.iterate.mountainduck.windows.Services
         /// </summary>
         private void ThreadRun(object result)
         {
-            IDispatcher dispatcher = IDispatcher.CurrentDispatcher;
-            ((TaskCompletionSource<IDispatcher>)result).SetResult(dispatcher);
+            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            ((TaskCompletionSource<Dispatcher>)result).SetResult(dispatcher);
             result = null;
             // Marks exceptions as handled, so one failing callback does not end the shell thread.
             dispatcher.UnhandledException += (s, e) =>
@@ -684,7 +683,7 @@ namespace ch.iterate.mountainduck.windows.Services
                 e.Handled = true;
             };
             // Main event loop
-            IDispatcher.Run();
+            Dispatcher.Run();
         }
 
         /// <summary>
