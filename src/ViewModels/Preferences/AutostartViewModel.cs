@@ -161,9 +161,9 @@ namespace ch.iterate.mountainduck.windows.ViewModels.Preferences
                         return new StartupTaskViewModel(s);
                     })
                     .Merge(
-                        Load.ThrownExceptions.Select(a =>
+                        Load.ThrownExceptions.Select(e =>
                         {
-                            Logger.warn("Failure retrieving StartupTask AppAutoStart", a);
+                            Logger.warn("Failure retrieving StartupTask AppAutoStart", e);
                             return StartupTaskViewModel.Invalid;
                         })).Publish()
                     .RefCount();

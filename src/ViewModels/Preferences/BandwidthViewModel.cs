@@ -54,9 +54,9 @@ namespace ch.iterate.mountainduck.windows.ViewModels.Preferences
 
     public class BandwidthViewModel : ReactiveObject
     {
-        private readonly ObservableAsPropertyHelper<BandwidthItemViewModel> downloadThrotteProperty;
+        private readonly ObservableAsPropertyHelper<BandwidthItemViewModel> downloadThrottleProperty;
         private readonly ch.cyberduck.core.preferences.Preferences preferences;
-        private readonly ObservableAsPropertyHelper<BandwidthItemViewModel> uploadThrotteProperty;
+        private readonly ObservableAsPropertyHelper<BandwidthItemViewModel> uploadThrottleProperty;
 
         /// <summary>
         /// Lists the unlimited item and the rates of "queue.bandwidth.options" (comma separated bytes
@@ -70,8 +70,8 @@ namespace ch.iterate.mountainduck.windows.ViewModels.Preferences
             {
                 BandwidthItems.Add(new BandwidthItemViewModel(option));
             }
-            downloadThrotteProperty = this.WhenAnyValue(v => v.DownloadThrottleValue).Select(Item).ToProperty(this, nameof(DownloadThrottle));
-            uploadThrotteProperty = this.WhenAnyValue(v => v.UploadThrottleValue).Select(Item).ToProperty(this, nameof(UploadThrottle));
+            downloadThrottleProperty = this.WhenAnyValue(v => v.DownloadThrottleValue).Select(Item).ToProperty(this, nameof(DownloadThrottle));
+            uploadThrottleProperty = this.WhenAnyValue(v => v.UploadThrottleValue).Select(Item).ToProperty(this, nameof(UploadThrottle));
         }
 
         private BandwidthItemViewModel Item(string option)
@@ -87,7 +87,7 @@ namespace ch.iterate.mountainduck.windows.ViewModels.Preferences
 
         public BandwidthItemViewModel DownloadThrottle
         {
-            get { return downloadThrotteProperty.Value; }
+            get { return downloadThrottleProperty.Value; }
             // Selecting an item writes its Option string to the preference, so the unlimited item
             // stores "-1".
             set { DownloadThrottleValue = value.Option; }
@@ -107,7 +107,7 @@ namespace ch.iterate.mountainduck.windows.ViewModels.Preferences
 
         public BandwidthItemViewModel UploadThrottle
         {
-            get { return uploadThrotteProperty.Value; }
+            get { return uploadThrottleProperty.Value; }
             set { UploadThrottleValue = value.Option; }
         }
 

@@ -414,7 +414,7 @@ namespace ch.iterate.mountainduck.windows.ViewModels.SDS
                 options.setExpiration(new ObjectExpiration()
                     .enableExpiration(java.lang.Boolean.valueOf(Model.Expires))
                     .expireAt(new org.joda.time.DateTime(Model.ExpiryDate.ToUniversalTime()
-                            .Subtract((new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)))
+                            .Subtract(DateTime.UnixEpoch)
                             .Ticks / TimeSpan.TicksPerMillisecond)
                         .withTime(LocalTime.MIDNIGHT)
                     ));
@@ -460,7 +460,7 @@ namespace ch.iterate.mountainduck.windows.ViewModels.SDS
                 return await Task.Run(() =>
                 {
                     DescriptiveUrl result = null;
-                    ManualResetEventSlim reset = new ManualResetEventSlim();
+                    ManualResetEventSlim delivered = new ManualResetEventSlim();
                     var controller = App.GetInstance<ch.cyberduck.core.Controller>();
                     var alertCallback = new WindowReferenceAlertCallback(window);
                     var background = new NativeWorkerBackgroundAction<DescriptiveUrl>(controller,
@@ -472,15 +472,15 @@ namespace ch.iterate.mountainduck.windows.ViewModels.SDS
                             Share.ShareeCallback.disabled),
                         controller,
                         alertCallback,
-                        x =>
+                        url =>
                         {
                             // The result is stored before Set so the waiting thread sees it once
                             // Wait returns.
-                            result = x;
-                            reset.Set();
+                            result = url;
+                            delivered.Set();
                         });
                     controller.background(background);
-                    reset.Wait();
+                    delivered.Wait();
 
                     return result;
                 });
