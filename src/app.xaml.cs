@@ -128,7 +128,7 @@ namespace ch.iterate.mountainduck.windows
                 return false;
             }
 
-            if (aut(result, out string state, out string code))
+            if (TryParseOAuthRedirect(result, out string state, out string code))
             {
                 if (Logger.isDebugEnabled())
                 {
@@ -169,36 +169,33 @@ namespace ch.iterate.mountainduck.windows
         /// yield an empty state and the ActivationCode parameter as code, which is null when that
         /// parameter is absent.
         /// </summary>
-        internal static bool aut(Uri result, out string state, out string code)
+        internal static bool TryParseOAuthRedirect(Uri uri, out string state, out string code)
         {
             state = null;
             code = null;
 
-            string sso = result.OriginalString;
-            if (sso.StartsWith(CteraProtocol.CTERA_REDIRECT_URI))
+            if (uri.OriginalString.StartsWith(CteraProtocol.CTERA_REDIRECT_URI))
             {
-                NameValueCollection query = HttpUtility.ParseQueryString(result.Query);
+                NameValueCollection query = HttpUtility.ParseQueryString(uri.Query);
                 state = string.Empty;
                 code = query.Get("ActivationCode");
                 return true;
             }
 
-            if (!result.IsAbsoluteUri)
+            if (!uri.IsAbsoluteUri)
             {
                 return false;
             }
 
-            Uri redirection = result;
+            Uri redirection = uri;
             if (redirection != null)
             {
                 if ((redirection.HostNameType == UriHostNameType.Unknown && redirection.AbsolutePath == "oauth")
                     || redirection.Authority == "oauth")
                 {
                     NameValueCollection query = HttpUtility.ParseQueryString(redirection.Query);
-                    string _state = query.Get("state");
-                    string _code = query.Get("code");
-                    state = _state;
-                    code = _code;
+                    state = query.Get("state");
+                    code = query.Get("code");
                     return true;
                 }
             }
@@ -211,11 +208,11 @@ namespace ch.iterate.mountainduck.windows
             {
                 Logger.debug("Request open bookmark at " + path);
             }
-            Serializable d = HostReaderFactory.get().read(LocalFactory.get(path));
+            Serializable deserialized = HostReaderFactory.get().read(LocalFactory.get(path));
             // A connection file that is not yet a saved bookmark opens the editor rather than
             // mounting. A saved one is mounted directly. Anything read that is not a Host is
             // ignored.
-            if (d is Host bookmark)
+            if (deserialized is Host bookmark)
             {
                 if (!Bookmarks.Bookmarks.Contains(bookmark))
                 {
@@ -336,7 +333,7 @@ namespace ch.iterate.mountainduck.windows
         private void RegisterProfile(string path)
         {
             Local file = LocalFactory.get(path);
-            Protocol profile = (Protocol)ProfileReaderFactory.get().read(file);
+            Protocol profile = ProfileReaderFactory.get().read(file);
             // Unreadable profiles are ignored. Disabled profiles are neither registered nor
             // copied.
             if (profile is null)
@@ -396,7 +393,7 @@ namespace ch.iterate.mountainduck.windows
                 string workdir = string.IsNullOrWhiteSpace(host.getDefaultPath()) ? "/" : host.getDefaultPath();
                 if (fs == null)
                 {
-                    Mounts.Mount(bookmark, (l, select) => Reveal(FilesystemMountRegistry.get().get(bookmark), workdir, bookmark, l));
+                    Mounts.Mount(bookmark, (mountpoint, select) => Reveal(FilesystemMountRegistry.get().get(bookmark), workdir, bookmark, mountpoint));
                 }
                 else
                 {
@@ -573,7 +570,7 @@ namespace ch.iterate.mountainduck.windows
             services.AddSingleton(_ => NotificationServiceFactory.get());
             services.AddSingleton(_ => PasswordStoreFactory.get());
             services.AddSingleton(_ => ProtocolFactory.get());
-            services.AddSingleton(services => ch.cyberduck.core.updater.PeriodicUpdateCheckerFactory.get(services.GetRequiredService<ch.cyberduck.core.Controller>()));
+            services.AddSingleton(s => ch.cyberduck.core.updater.PeriodicUpdateCheckerFactory.get(s.GetRequiredService<ch.cyberduck.core.Controller>()));
 
             services.AddTransient(s => s.GetRequiredService<Application>().Dispatcher);
 
@@ -756,10 +753,10 @@ namespace ch.iterate.mountainduck.windows
             }
             else
             {
-                Mounts.Mount(host, (l, select) =>
+                Mounts.Mount(host, (mountpoint, select) =>
                 {
                     Bookmarks.Bookmarks.Add(host);
-                    return new PreferenceRevealService().reveal(l, select);
+                    return new PreferenceRevealService().reveal(mountpoint, select);
                 });
             }
         }
@@ -954,7 +951,7 @@ namespace ch.iterate.mountainduck.windows
 
             ExceptionReportInfo info = new ExceptionReportInfo
             {
-                MainException = (Exception)e.ExceptionObject,
+                MainException = exception,
                 AppName = GetInstance<Preferences>().getProperty("application.name"),
             };
             ExceptionReport report = ExceptionReportGenerator.CreateExceptionReport(info);
@@ -969,10 +966,10 @@ namespace ch.iterate.mountainduck.windows
             // The localized text uses "%@" placeholders. Turning them into "{0}" lets
             // string.Format insert the app name, so "%@ crashed" becomes "{0} crashed" and then
             // "<app name> crashed".
-            string foo = string.Format(CrashStrings.TheApplicationHasRecentlyCrashedToHelpImproveItYouCanSendTheCrashLogToTheAuthor.Replace("%@", "{0}"), info.AppName);
+            string message = string.Format(CrashStrings.TheApplicationHasRecentlyCrashedToHelpImproveItYouCanSendTheCrashLogToTheAuthor.Replace("%@", "{0}"), info.AppName);
             if (dialog.Show(IntPtr.Zero, false, CrashStrings.DoYouWantToReportTheLastCrash, TaskDialogIcon.Warning,
                 CrashStrings.DoYouWantToReportTheLastCrash,
-                foo, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS),
+                message, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS),
                 null, null, new string[] { CrashStrings.Send, CrashStrings.DontSend }, false, false, null, null, false, null, false, null, false).Button == default(MESSAGEBOX_RESULT))
             {
                 string crashReportURL = PreferencesFactory.get().getProperty("website.crash");
