@@ -4,16 +4,16 @@ using System.Windows.Controls;
 namespace ch.iterate.mountainduck.windows.Views.InfoViews
 {
     /// <summary>
-    /// Interaction logic for PermissionsetUserControl.xaml
+    /// Interaction logic for PermissionSetUserControl.xaml
     /// </summary>
-    public partial class PermissionsetUserControl : UserControl
+    public partial class PermissionSetUserControl : UserControl
     {
         /// <summary>
         /// A dependency property, so Title can be set or bound from XAML. It defaults to an empty
         /// string, not null.
         /// </summary>
         public static readonly DependencyProperty TitleProperty =
-        DependencyProperty.Register("Title", typeof(string), typeof(PermissionsetUserControl), new PropertyMetadata(string.Empty));
+        DependencyProperty.Register("Title", typeof(string), typeof(PermissionSetUserControl), new PropertyMetadata(string.Empty));
 
         /// <summary>
         /// Plain wrapper only. Bindings skip it, so it must hold no extra logic.
@@ -24,7 +24,7 @@ namespace ch.iterate.mountainduck.windows.Views.InfoViews
             set { SetValue(TitleProperty, value); }
         }
 
-        public PermissionsetUserControl()
+        public PermissionSetUserControl()
         {
             InitializeComponent();
         }
