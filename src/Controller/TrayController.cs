@@ -35,7 +35,7 @@ namespace ch.iterate.mountainduck.windows.Controller
         /// The key includes the base tray path as well as the icon. A colour change therefore gets
         /// fresh images, while earlier images stay cached.
         /// </summary>
-        private readonly Dictionary<(string ResourcePath, IconRef Name), Icon> iconCache = new();
+        private readonly Dictionary<(string BaseTrayPath, IconRef icon), Icon> iconCache = new();
         private readonly Win32IconProvider iconProvider;
         private readonly IconRef[] icons;
         private readonly IconRef idleIcon;
